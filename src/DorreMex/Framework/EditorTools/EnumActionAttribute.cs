@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace DorreMex.Framework.EditorTools
+{
+    [System.AttributeUsage(System.AttributeTargets.Field)]
+    public class EnumActionAttribute : PropertyAttribute
+    {
+        public Type enumType;
+
+        public EnumActionAttribute(Type enumType)
+        {
+            this.enumType = enumType;
+        }
+    }
+}

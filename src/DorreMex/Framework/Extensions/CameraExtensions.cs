@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace DorreMex.Framework.Extensions {
+    public static class CameraExtensions {
+
+        public static void AddCulling(this Camera c, string maskName) {
+            c.cullingMask += 1 << LayerMask.NameToLayer(maskName);
+        }
+
+        public static void RemoveCulling(this Camera c, string maskName) {
+            c.cullingMask -= 1 << LayerMask.NameToLayer(maskName);
+        }
+
+        public static Vector2 GetNormalizedScreenPosition(this Camera c, Vector3 position) {
+            var pos = c.WorldToScreenPoint(position);
+            return new Vector2((pos.x / c.pixelWidth), (pos.y / c.pixelHeight));
+        }
+    }
+}
