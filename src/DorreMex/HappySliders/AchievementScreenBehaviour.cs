@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DorreMex.Framework.Data;
 using DorreMex.Framework.GUITools;
 using DorreMex.Framework.Localization;
 using DorreMex.Framework.PatternsAndStructures;

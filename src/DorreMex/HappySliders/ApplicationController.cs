@@ -678,12 +678,12 @@ namespace DorreMex.HappySliders
                 m_PlayerProfile.GamePlayed();
                 m_PlayerProfile.SaveCurrencyStatus();
                 m_AdManager.SetInterstitialCallback(AfterAdCallback);
-                // GamesPlayed was incremented just above, so it is at least 1 here.
-                if (m_PlayerProfile.GamesPlayed > 0)
+                // GamesPlayed was incremented just above, so it is at least 1 here. A shown
+                // interstitial runs AfterAdCallback when it closes; otherwise it runs now.
+                if (!(m_PlayerProfile.GamesPlayed > 0 && m_AdManager.ShowAd(AdManager.AdType.VideoInterstitial)))
                 {
-                    m_AdManager.ShowAd(AdManager.AdType.VideoInterstitial);
+                    AfterAdCallback();
                 }
-                AfterAdCallback();
             }
         }
 

@@ -1,6 +1,5 @@
 using DorreMex.Framework;
 using DorreMex.Framework.Audio;
-using DorreMex.Framework.Bindings;
 using DorreMex.Framework.Extensions;
 using DorreMex.Framework.Math;
 using DorreMex.Framework.PatternsAndStructures;

@@ -9,7 +9,6 @@ namespace DorreMex.HappySliders
     using DorreMex.Framework.Rendering;
     using DorreMex.Framework.Localization;
     using DorreMex.Framework.Math;
-    using DorreMex.Framework.UI;
     using System.Collections.Generic;
     using DorreMex.Framework.Ads;
 

@@ -56,7 +56,7 @@ namespace DorreMex.Framework.Ads
                 if (CheckTimeCondition() || CheckInterstitialEveryCondition())
                 {
                     ++m_InterstitialsShown;
-                    ProviderShow();
+                    ProviderShow(tag);
                     return true;
                 }
             }

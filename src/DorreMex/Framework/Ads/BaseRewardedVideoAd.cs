@@ -42,7 +42,7 @@ namespace DorreMex.Framework.Ads
         {
             if (m_Ready)
             {
-                ProviderShow();
+                ProviderShow(tag);
                 return true;
             }
             else

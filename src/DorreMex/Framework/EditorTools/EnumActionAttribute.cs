@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DorreMex.Framework.EditorTools
 {
-    [System.AttributeUsage(System.AttributeTargets.Field)]
+    [System.AttributeUsage(System.AttributeTargets.Method)]
     public class EnumActionAttribute : PropertyAttribute
     {
         public Type enumType;

@@ -65,10 +65,10 @@ namespace DorreMex.Framework.GUITools {
                 double evaluatedAmount = eachNewValue * (i + 1);
                 double value;
                 if (i < quantity - 1) {
-                    value = Math.Floor(evaluatedAmount) - spawnAmount;
+                    value = System.Math.Floor(evaluatedAmount) - spawnAmount;
                 }
                 else {
-                    value = Math.Ceiling(evaluatedAmount) - spawnAmount;
+                    value = System.Math.Ceiling(evaluatedAmount) - spawnAmount;
                 }
                 spawnAmount += value;
                 SpawnMiniMoneyz(position, 0, value);

@@ -1,0 +1,9 @@
+namespace DorreMex.Framework.UITimelineAnimation
+{
+    /// <summary>
+    /// Marks the clip assets that UTAPlayableTrack accepts.
+    /// </summary>
+    public interface IUTAClip
+    {
+    }
+}

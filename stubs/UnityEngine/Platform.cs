@@ -1,0 +1,177 @@
+// Stand-in for Unity's Time, Input, Screen, Application, QualitySettings, LayerMask, Debug and WWW (engine core), written from their callers in src/.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>Advanced by StandIn.Player.Frame.</summary>
+    public static class Time
+    {
+        internal static double s_Time;
+        internal static double s_UnscaledTime;
+
+        public static float timeScale { get; set; } = 1;
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static int frameCount { get; internal set; }
+        public static float time => (float)s_Time;
+        public static float unscaledTime => (float)s_UnscaledTime;
+        public static float realtimeSinceStartup => (float)s_UnscaledTime;
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Escape = 27
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public TouchPhase phase;
+    }
+
+    /// <summary>Fed by StandIn.Player.SetPointer/PressKey: one pointer (mouse button 0 and the single touch).</summary>
+    public static class Input
+    {
+        internal static bool s_Pressed;
+        internal static bool s_WasPressed;
+        internal static bool s_Down;
+        internal static bool s_Up;
+        internal static Vector3 s_LastPosition;
+        internal static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get; internal set; }
+        public static bool GetMouseButton(int button) => button == 0 && s_Pressed;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
+        public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
+        public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
+        public static int touchCount => s_Pressed || s_Up ? 1 : 0;
+
+        public static Touch GetTouch(int index)
+        {
+            TouchPhase phase = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended
+                : mousePosition != s_LastPosition ? TouchPhase.Moved : TouchPhase.Stationary;
+            return new Touch { position = mousePosition, phase = phase };
+        }
+
+        internal static void BeginFrame()
+        {
+            s_Down = s_Pressed && !s_WasPressed;
+            s_Up = !s_Pressed && s_WasPressed;
+            s_WasPressed = s_Pressed;
+            s_KeysDown.Clear();
+            s_KeysDown.UnionWith(s_PendingKeys);
+            s_PendingKeys.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            s_LastPosition = mousePosition;
+        }
+
+        internal static void Clear()
+        {
+            s_Pressed = s_WasPressed = s_Down = s_Up = false;
+            mousePosition = s_LastPosition = Vector3.zero;
+            s_PendingKeys.Clear();
+            s_KeysDown.Clear();
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+    }
+
+    public enum RuntimePlatform
+    {
+        IPhonePlayer = 8,
+        Android = 11
+    }
+
+    public static class Application
+    {
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool isEditor => false;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("[Application] OpenURL " + url);
+        }
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+
+    public struct LayerMask
+    {
+        private static readonly List<string> s_Layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+
+        /// <summary>Built-in layers, then user layers numbered from 8 as they are first named.</summary>
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName))
+            {
+                return -1;
+            }
+            if (!s_Layers.Contains(layerName) && s_Layers.Count < 32)
+            {
+                s_Layers.Add(layerName);
+            }
+            return s_Layers.IndexOf(layerName);
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.Error.WriteLine("[Log] " + message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Log(string.Format(format, args));
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.Error.WriteLine("[Warning] " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("[Error] " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.Error.WriteLine("[Exception] " + exception);
+        }
+    }
+
+    public class WWW
+    {
+        /// <summary>Escapes like Unity: a space becomes '+'.</summary>
+        public static string EscapeURL(string s)
+        {
+            return System.Net.WebUtility.UrlEncode(s);
+        }
+    }
+}
