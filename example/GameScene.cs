@@ -748,7 +748,8 @@ namespace DorreMex.Example
                 output.WriteLine(row.ToString().TrimEnd());
             }
 
-            output.WriteLine("screen: " + Flow.GetCurrentScreen().name + (UI.m_Filter.activeSelf ? " (filter)" : string.Empty));
+            output.WriteLine("screen: " + Flow.GetCurrentScreen().name + (UI.m_Filter.activeSelf ? " (filter)" : string.Empty)
+                + (UI.m_SoundOffIcon.activeSelf ? " (sound off)" : string.Empty));
             List<string> texts = new List<string>();
             foreach (Text text in UI.GetComponentsInChildren<Text>())
             {
@@ -767,7 +768,9 @@ namespace DorreMex.Example
             {
                 if (selectable is Button && selectable.IsInteractable())
                 {
-                    buttons.Add(selectable.name);
+                    // A shop tile is clicked through its character.
+                    CharacterShopBehaviour tileCharacter = selectable.GetComponentInChildren<CharacterShopBehaviour>();
+                    buttons.Add(tileCharacter != null ? tileCharacter.name.Replace("(Clone)", string.Empty) : selectable.name);
                 }
             }
             output.WriteLine("buttons: " + string.Join(", ", buttons));

@@ -29,15 +29,30 @@ namespace UnityEngine.Events
 
         /// <summary>
         /// Stands in for a listener wired in the Inspector: serialized, so Instantiate copies it with its target remapped.
-        /// A null argument passes the event's own arguments.
+        /// The argument is a fixed int, float, string, bool or Object, as the Inspector offers; null passes the event's own.
         /// </summary>
         public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
+            int mode = argument == null ? 0 : argument is int ? 1 : argument is float ? 2 : argument is string ? 3 : argument is bool ? 4 : 5;
+            if (mode == 5 && !(argument is Object))
+            {
+                throw new ArgumentException("Unsupported persistent argument " + argument.GetType().Name);
+            }
             if (m_PersistentCalls == null)
             {
                 m_PersistentCalls = new List<PersistentCall>();
             }
-            m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_Argument = argument });
+            m_PersistentCalls.Add(new PersistentCall
+            {
+                m_Target = target,
+                m_MethodName = methodName,
+                m_Mode = mode,
+                m_IntArgument = mode == 1 ? (int)argument : 0,
+                m_FloatArgument = mode == 2 ? (float)argument : 0,
+                m_StringArgument = argument as string,
+                m_BoolArgument = mode == 4 && (bool)argument,
+                m_ObjectArgument = argument as Object
+            });
         }
 
         public void RemoveAllListeners()
@@ -65,7 +80,7 @@ namespace UnityEngine.Events
                 {
                     continue;
                 }
-                object[] callArgs = call.m_Argument != null ? new[] { call.m_Argument } : args;
+                object[] callArgs = call.m_Mode == 0 ? args : new[] { call.Argument };
                 MethodInfo method = Array.Find(call.m_Target.GetType().GetMethods(c_Flags), m => m.Name == call.m_MethodName && Fits(m.GetParameters(), callArgs))
                     ?? Array.Find(call.m_Target.GetType().GetMethods(c_Flags), m => m.Name == call.m_MethodName && m.GetParameters().Length == 0);
                 if (method == null)
@@ -104,7 +119,27 @@ namespace UnityEngine.Events
         {
             public Object m_Target;
             public string m_MethodName;
-            public object m_Argument;
+            public int m_Mode;
+            public int m_IntArgument;
+            public float m_FloatArgument;
+            public string m_StringArgument;
+            public bool m_BoolArgument;
+            public Object m_ObjectArgument;
+
+            public object Argument
+            {
+                get
+                {
+                    switch (m_Mode)
+                    {
+                        case 1: return m_IntArgument;
+                        case 2: return m_FloatArgument;
+                        case 3: return m_StringArgument;
+                        case 4: return m_BoolArgument;
+                        default: return m_ObjectArgument;
+                    }
+                }
+            }
         }
     }
 

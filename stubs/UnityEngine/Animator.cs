@@ -24,7 +24,7 @@ namespace UnityEngine
         public bool defaultBool;
         internal object m_Value;
 
-        public int nameHash => Animator.StringToHash(name);
+        internal int nameHash => Animator.StringToHash(name);
     }
 
     public struct AnimatorStateInfo
@@ -58,7 +58,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public int parameterCount => m_Parameters.Count;
-        public AnimatorControllerParameter[] parameters => m_Parameters.ToArray();
 
         public static int StringToHash(string name)
         {
@@ -103,11 +102,7 @@ namespace UnityEngine
 
         /// <summary>Also reads a trigger (true while set).</summary>
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
 
         public void Update(float deltaTime)
         {

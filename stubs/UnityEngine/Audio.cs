@@ -20,10 +20,8 @@ namespace UnityEngine
         public bool loop;
         [System.NonSerialized]
         public float time;
-        private bool m_Playing;
-        private bool m_Paused;
 
-        public bool isPlaying => m_Playing && !m_Paused;
+        public bool isPlaying { get; private set; }
         internal static readonly System.Collections.Generic.List<AudioSource> s_Sources = new System.Collections.Generic.List<AudioSource>();
 
         public AudioSource()
@@ -33,25 +31,8 @@ namespace UnityEngine
 
         public void Play()
         {
-            m_Playing = true;
-            m_Paused = false;
+            isPlaying = true;
             time = 0;
-        }
-
-        public void Stop()
-        {
-            m_Playing = m_Paused = false;
-            time = 0;
-        }
-
-        public void Pause()
-        {
-            m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            m_Paused = false;
         }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1)
@@ -74,7 +55,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Stop();
+                    isPlaying = false;
+                    time = 0;
                 }
             }
         }

@@ -13,12 +13,6 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject.m_Transform;
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         internal override string GetName()
         {
             return m_GameObject == null ? base.GetName() : m_GameObject.name;
@@ -34,11 +28,6 @@ namespace UnityEngine
             {
                 m_GameObject.name = value;
             }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return m_GameObject.tag == value;
         }
 
         public T GetComponent<T>()
@@ -138,25 +127,6 @@ namespace UnityEngine
             Engine.s_Coroutines.Add(coroutine);
             coroutine.Step();
             return coroutine;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-            {
-                if (c.m_Root == routine)
-                {
-                    c.Stop();
-                }
-            }
         }
 
         public void StopAllCoroutines()

@@ -13,7 +13,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         private object m_Wait;
         private int m_YieldFrame;
@@ -24,7 +23,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 
@@ -36,13 +34,13 @@ namespace UnityEngine
             }
             if (m_Wait is WaitForEndOfFrame)
             {
-                return endOfFrame && (Time.frameCount > m_YieldFrame || !m_YieldAtEnd);
+                return endOfFrame && (Time.s_FrameCount > m_YieldFrame || !m_YieldAtEnd);
             }
             if (m_Wait is Coroutine inner)
             {
                 return inner.m_Done;
             }
-            if (endOfFrame || Time.frameCount <= m_YieldFrame)
+            if (endOfFrame || Time.s_FrameCount <= m_YieldFrame)
             {
                 return false;
             }
@@ -77,7 +75,7 @@ namespace UnityEngine
                     continue;
                 }
                 m_Wait = yielded;
-                m_YieldFrame = Time.frameCount;
+                m_YieldFrame = Time.s_FrameCount;
                 m_YieldAtEnd = Engine.s_AtEndOfFrame;
                 if (yielded is WaitForSeconds wait)
                 {
@@ -156,29 +154,5 @@ namespace UnityEngine
                 return wait;
             }
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => m_Predicate();
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         private class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -48,12 +47,6 @@ namespace UnityEngine
             Values.ints[key] = value;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Values.floats[key] = value;
-        }
-
         public static void SetString(string key, string value)
         {
             DeleteKey(key);
@@ -61,14 +54,12 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ints.ContainsKey(key) || Values.floats.ContainsKey(key) || Values.strings.ContainsKey(key);
+        public static bool HasKey(string key) => Values.ints.ContainsKey(key) || Values.strings.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
             Values.ints.Remove(key);
-            Values.floats.Remove(key);
             Values.strings.Remove(key);
         }
 
@@ -102,17 +93,6 @@ namespace UnityEngine
         public string text { get; private set; }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     /// <summary>
     /// A host-registered object first, then Resources/&lt;path&gt;.json next to the assemblies ("$type" names the class,
     /// other keys its serialized fields); art types with neither are a blank placeholder named after the path.
@@ -125,8 +105,6 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
 
         public static Object Load(string path, Type type)
         {
@@ -207,36 +185,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Reads and writes serialized fields (public or [SerializeField]) as JSON.</summary>
+    /// <summary>Reads serialized fields (public or [SerializeField]) from JSON.</summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj, bool prettyPrint = false)
-        {
-            using (MemoryStream stream = new MemoryStream())
-            {
-                using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
-                {
-                    JsonData.Write(writer, obj);
-                }
-                return System.Text.Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
-                return JsonData.Read(doc.RootElement, type, "JSON");
-            }
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                JsonData.ReadInto(doc.RootElement, objectToOverwrite, "JSON");
+                return (T)JsonData.Read(doc.RootElement, typeof(T), "JSON");
             }
         }
     }
@@ -312,49 +268,6 @@ namespace UnityEngine
             }
             ReadInto(e, result, context);
             return result;
-        }
-
-        internal static void Write(Utf8JsonWriter w, object value)
-        {
-            switch (value)
-            {
-                case null:
-                    w.WriteNullValue();
-                    return;
-                case string s:
-                    w.WriteStringValue(s);
-                    return;
-                case bool b:
-                    w.WriteBooleanValue(b);
-                    return;
-                case Enum en:
-                    w.WriteNumberValue(Convert.ToInt64(en));
-                    return;
-                case Object obj:
-                    w.WriteStringValue(obj.name);
-                    return;
-                case IList list:
-                    w.WriteStartArray();
-                    foreach (object item in list)
-                    {
-                        Write(w, item);
-                    }
-                    w.WriteEndArray();
-                    return;
-            }
-            if (value.GetType().IsPrimitive)
-            {
-                w.WriteNumberValue(Convert.ToDouble(value));
-                return;
-            }
-            (value as ISerializationCallbackReceiver)?.OnBeforeSerialize();
-            w.WriteStartObject();
-            foreach (FieldInfo f in Cloner.SerializedFields(value.GetType()))
-            {
-                w.WritePropertyName(f.Name);
-                Write(w, f.GetValue(value));
-            }
-            w.WriteEndObject();
         }
     }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy
@@ -40,11 +39,6 @@ namespace UnityEngine
                 Transform parent = m_Transform.m_Parent;
                 return m_ActiveSelf && !m_Destroyed && (parent == null || parent.m_GameObject.activeInHierarchy);
             }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
 
         public void SetActive(bool value)
@@ -179,11 +173,6 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.s_GameObjects.FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            return Engine.s_GameObjects.Find(go => go.name == name && go.activeInHierarchy);
         }
     }
 }

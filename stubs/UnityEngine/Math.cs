@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -56,21 +55,14 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0)
-        {
-        }
-
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 right => new Vector3(1, 0, 0);
         public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         internal static Vector3 Unscale(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -100,8 +92,6 @@ namespace UnityEngine
             this.z = z;
             this.w = w;
         }
-
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -140,8 +130,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color a, Color b, float t)
         {
@@ -198,7 +186,6 @@ namespace UnityEngine
         }
 
         public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
         public float xMin => x;
         public float yMin => y;
         public float xMax => x + width;
@@ -208,8 +195,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180);
-        public const float Rad2Deg = (float)(180 / Math.PI);
-        public const float PI = (float)Math.PI;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
@@ -234,8 +219,6 @@ namespace UnityEngine
 
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Sin(float f) => (float)Math.Sin(f);
@@ -248,14 +231,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        internal static System.Random s_Random = new System.Random();
+        private static readonly System.Random s_Random = new System.Random();
 
         public static float value => (float)s_Random.NextDouble();
-
-        public static void InitState(int seed)
-        {
-            s_Random = new System.Random(seed);
-        }
 
         /// <summary>Max exclusive (returns min when max &lt;= min).</summary>
         public static int Range(int min, int max)
@@ -286,11 +264,12 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
+        [SerializeField]
+        private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
+            m_Keys = keys;
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
@@ -300,24 +279,24 @@ namespace UnityEngine
 
         public float Evaluate(float time)
         {
-            if (keys == null || keys.Length == 0)
+            if (m_Keys == null || m_Keys.Length == 0)
             {
                 return 0;
             }
-            if (time <= keys[0].time)
+            if (time <= m_Keys[0].time)
             {
-                return keys[0].value;
+                return m_Keys[0].value;
             }
-            for (int i = 1; i < keys.Length; i++)
+            for (int i = 1; i < m_Keys.Length; i++)
             {
-                if (time <= keys[i].time)
+                if (time <= m_Keys[i].time)
                 {
-                    Keyframe a = keys[i - 1];
-                    Keyframe b = keys[i];
+                    Keyframe a = m_Keys[i - 1];
+                    Keyframe b = m_Keys[i];
                     return b.time > a.time ? a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time) : b.value;
                 }
             }
-            return keys[keys.Length - 1].value;
+            return m_Keys[m_Keys.Length - 1].value;
         }
     }
 }

@@ -94,11 +94,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));

@@ -13,32 +13,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
-        public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_UnscaledTime;
-        public static float realtimeSinceStartup => (float)s_UnscaledTime;
+        internal static int s_FrameCount;
     }
 
     public enum KeyCode
     {
         None = 0,
         Escape = 27
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public TouchPhase phase;
     }
 
     /// <summary>Fed by StandIn.Player.SetPointer/PressKey: one pointer (mouse button 0 and the single touch).</summary>
@@ -48,7 +29,6 @@ namespace UnityEngine
         internal static bool s_WasPressed;
         internal static bool s_Down;
         internal static bool s_Up;
-        internal static Vector3 s_LastPosition;
         internal static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
@@ -57,14 +37,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static int touchCount => s_Pressed || s_Up ? 1 : 0;
-
-        public static Touch GetTouch(int index)
-        {
-            TouchPhase phase = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended
-                : mousePosition != s_LastPosition ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { position = mousePosition, phase = phase };
-        }
 
         internal static void BeginFrame()
         {
@@ -76,15 +48,10 @@ namespace UnityEngine
             s_PendingKeys.Clear();
         }
 
-        internal static void EndFrame()
-        {
-            s_LastPosition = mousePosition;
-        }
-
         internal static void Clear()
         {
             s_Pressed = s_WasPressed = s_Down = s_Up = false;
-            mousePosition = s_LastPosition = Vector3.zero;
+            mousePosition = Vector3.zero;
             s_PendingKeys.Clear();
             s_KeysDown.Clear();
         }
@@ -96,17 +63,9 @@ namespace UnityEngine
         public static int height => 1920;
     }
 
-    public enum RuntimePlatform
-    {
-        IPhonePlayer = 8,
-        Android = 11
-    }
-
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         public static void OpenURL(string url)
         {
@@ -140,16 +99,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.Error.WriteLine("[Log] " + message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Console.Error.WriteLine("[Warning] " + message);

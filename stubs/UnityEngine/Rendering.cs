@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void SetGlobalColor(int id, Color value) => s_Globals[id] = value;
         public static void SetGlobalColor(string name, Color value) => s_Globals[PropertyToID(name)] = value;
         public static float GetGlobalFloat(string name) => s_Globals.TryGetValue(PropertyToID(name), out object v) ? (float)v : 0;
-        public static Color GetGlobalColor(string name) => s_Globals.TryGetValue(PropertyToID(name), out object v) ? (Color)v : Color.clear;
+        public static Color GetGlobalColor(string name) => s_Globals.TryGetValue(PropertyToID(name), out object v) ? (Color)v : default(Color);
     }
 
     /// <summary>Holds its properties so they can be read back.</summary>
@@ -84,13 +84,10 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => m_Properties[Key(name)] = value;
         public void SetColor(int id, Color value) => m_Properties[Key(id)] = value;
         public Color GetColor(string name) => Get<Color>(Key(name));
-        public Color GetColor(int id) => Get<Color>(Key(id));
         public void SetTexture(string name, Texture value) => m_Properties[Key(name)] = value;
         public Texture GetTexture(string name) => Get<Texture>(Key(name));
         public void SetTextureScale(string name, Vector2 value) => m_Properties[Key(name) + "_ST"] = value;
-        public Vector2 GetTextureScale(string name) => Get<Vector2>(Key(name) + "_ST");
         public void SetTextureOffset(string name, Vector2 value) => m_Properties[Key(name) + "_Offset"] = value;
-        public Vector2 GetTextureOffset(string name) => Get<Vector2>(Key(name) + "_Offset");
     }
 
     public class Texture : Object
@@ -114,11 +111,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
             m_Pixels = new Color[width * height];
         }
-
-        public TextureFormat format { get; private set; }
 
         public void SetPixels(Color[] colors)
         {
@@ -126,8 +120,6 @@ namespace UnityEngine
         }
 
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) => m_Pixels[y * width + x] = color;
 
         /// <summary>Nothing is drawn: the screen reads as black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -136,7 +128,7 @@ namespace UnityEngine
             {
                 for (int x = 0; x < (int)source.width && destX + x < width; x++)
                 {
-                    m_Pixels[(destY + y) * width + destX + x] = Color.black;
+                    m_Pixels[(destY + y) * width + destX + x] = new Color(0, 0, 0);
                 }
             }
         }
@@ -148,41 +140,20 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+            return new Sprite { name = texture == null ? "" : texture.name };
         }
     }
 
     public class Renderer : Component
     {
-        [SerializeField]
-        private bool m_Enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
-        public Material sharedMaterial;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
-        public Material material
-        {
-            get { return sharedMaterial; }
-            set { sharedMaterial = value; }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class LineRenderer : Renderer
@@ -201,15 +172,10 @@ namespace UnityEngine
             Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
         }
 
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     /// <summary>Looks along +z from its position (no rotation), with a plain perspective projection.</summary>
@@ -246,24 +212,14 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }

@@ -72,11 +72,6 @@ namespace UnityEngine
             StandIn.Engine.RefreshHierarchy(m_GameObject);
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent != null)

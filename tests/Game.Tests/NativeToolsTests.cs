@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using DorreMex.Example;
 using DorreMex.Framework.Localization;
 using DorreMex.Framework.NativeTools;
 using DorreMex.HappySliders;
@@ -13,6 +15,36 @@ namespace Game.Tests
     [Collection("Engine")]
     public class NativeToolsTests
     {
+        [Fact]
+        public void SaveMeFlowDecidesTheLastChanceOnlyWhenTheDialogButtonIsPressed()
+        {
+            Player.Reset();
+            Phone.Reset();
+            IronSourceStandIn.Reset();
+            PlayerPrefs.DeleteAll();
+            PlayerProfile.GetInstance().Initialize();
+            GameScene scene = GameScene.Build();
+            NativeToolsHelper native = scene.Application.GetComponent<NativeToolsHelper>();
+            FieldInfo decision = typeof(ApplicationController).GetField("m_LastChanceDecision", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            IronSourceStandIn.WatchNextRewardedVideo = true;
+            native.ShowSaveMeAd();
+            scene.Frame();
+            Assert.Equal("LAST CHANCE", Phone.OpenDialog.Title);
+            Assert.Equal(ApplicationController.LastChanceDecision.None, decision.GetValue(scene.Application));
+            Phone.PressButton(0);
+            Assert.Equal(ApplicationController.LastChanceDecision.Do, decision.GetValue(scene.Application));
+
+            scene.Application.SetLastChanceDecision(ApplicationController.LastChanceDecision.None);
+            native.ShowSaveMeAd();
+            scene.Frame();
+            Assert.Equal(new[] { "OK" }, Phone.OpenDialog.Buttons);
+            Assert.Equal(ApplicationController.LastChanceDecision.None, decision.GetValue(scene.Application));
+            Phone.PressButton(0);
+            Assert.Equal(ApplicationController.LastChanceDecision.Skip, decision.GetValue(scene.Application));
+            Assert.Null(Phone.OpenDialog);
+        }
+
         [Fact]
         public void OpeningAGiftAddsItsCoinsAndSchedulesOneReminderForTheNextGift()
         {

@@ -8,7 +8,7 @@ namespace UnityEngine.StandIn
         /// <summary>One frame: Start for new behaviours, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction.</summary>
         public static void Frame(float dt)
         {
-            Time.frameCount++;
+            Time.s_FrameCount++;
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.s_Time += Time.deltaTime;
@@ -35,7 +35,6 @@ namespace UnityEngine.StandIn
             RunCoroutines(true);
             Engine.s_AtEndOfFrame = false;
             Engine.FlushDestroyQueue();
-            Input.EndFrame();
         }
 
         public static void SendApplicationPause(bool paused)
@@ -65,7 +64,7 @@ namespace UnityEngine.StandIn
             Time.timeScale = 1;
             Time.s_Time = Time.s_UnscaledTime = 0;
             Time.deltaTime = Time.unscaledDeltaTime = 0;
-            Time.frameCount = 0;
+            Time.s_FrameCount = 0;
             Input.Clear();
         }
 
