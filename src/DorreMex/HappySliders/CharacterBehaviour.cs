@@ -133,19 +133,13 @@ namespace DorreMex.HappySliders
                 m_LastKnownTile = m_Map.GetLogic().GetTile(m_LastKnownTile.Position + step);
                 m_Map.TriggerTileEvents(m_LastKnownTile.Position);
             }
-            if (m_LastKnownTile == m_TargetTile)
+            if (m_LastKnownTile != m_TargetTile)
             {
-                m_Travel = 0;
+                transform.position = TileBehaviour.TileToWorldCoordinates(m_LastKnownTile.Position) + TileBehaviour.PlaneToWorldCoordinates(step.normalized * m_Travel);
+                return;
             }
-            transform.position = TileBehaviour.TileToWorldCoordinates(m_LastKnownTile.Position) + TileBehaviour.PlaneToWorldCoordinates(step.normalized * m_Travel);
-            if (m_LastKnownTile == m_TargetTile)
-            {
-                Arrive();
-            }
-        }
-
-        private void Arrive()
-        {
+            // Arrived: the objective wins, the water kills, any other stop waits for the next move.
+            transform.position = TileBehaviour.TileToWorldCoordinates(m_LastKnownTile.Position);
             m_TargetTile = null;
             m_Animator.SetBool(c_AnimSlideBoolName, false);
             if (m_LastKnownTile.IsObjective)

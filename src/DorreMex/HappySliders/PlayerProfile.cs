@@ -385,6 +385,7 @@ namespace DorreMex.HappySliders
         public void SaveCurrencyStatus()
         {
             m_SoftCurrency.Save();
+            m_CurrencyLifetime.Save();
         }
 
 

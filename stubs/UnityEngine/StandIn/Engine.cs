@@ -127,11 +127,6 @@ namespace UnityEngine.StandIn
     {
         private static readonly Dictionary<(Type, string, int), MethodInfo> s_Cache = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal static bool Has(object target, string name)
-        {
-            return Find(target.GetType(), name, 0) != null;
-        }
-
         internal static void Send(object target, string name, params object[] args)
         {
             MethodInfo method = Find(target.GetType(), name, args.Length);
