@@ -245,7 +245,9 @@ namespace DorreMex.Example
             shopBehaviour.m_CharacterUnlockedMaterial = Art<Material>("CharacterUnlocked");
             shopBehaviour.m_CharacterLockedMaterial = Art<Material>("CharacterLocked");
             shopBehaviour.m_CharacterCount = Ui("CharacterCount", shop, typeof(Text)).GetComponent<Text>();
-            Transform content = Ui("Content", Ui("Scroll", shop, typeof(ScrollRect)).transform, typeof(ShopScrollBehaviour)).transform;
+            ScrollRect scroll = Ui("Scroll", shop, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            Transform content = Ui("Content", scroll.transform, typeof(ShopScrollBehaviour)).transform;
+            scroll.content = (RectTransform)content;
             shopBehaviour.m_ShopScroll = content.GetComponent<ShopScrollBehaviour>();
             shopBehaviour.m_ShopTilesTransform = Ui("ShopTiles", content).transform;
             shopBehaviour.m_AchievementTilesTransform = Ui("AchievementTiles", content).transform;

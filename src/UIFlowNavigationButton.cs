@@ -20,4 +20,7 @@ m_ScreenToHide,
 m_ScreenToHideTransition,
 m_ScreenToShow,
 m_ScreenToShowTransition,
-!m_IsBackButton && m_InsertInHistory);}}}
+!m_IsBackButton && m_InsertInHistory);// The null ChangeScreen pushed for a back change is dropped, so the screen shown is the top again
+// and the next back goes below it.
+if(m_IsBackButton)
+{flowController.PopLastScreenInHistory();}}}}

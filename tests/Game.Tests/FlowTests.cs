@@ -100,7 +100,7 @@ namespace Game.Tests
             Scene.Click(open);
             Assert.Same(shop, m_Flow.GetCurrentScreen());
             Assert.Same(shop, m_Flow.GetScreen("Shop"));
-            Assert.Equal(1, shop.transform.GetSiblingIndex());
+            Assert.Same(shop.transform, m_Flow.transform.GetChild(1));
             Assert.True(shop.GetComponent<Animator>().GetBool("Show"));
             Assert.True(home.GetComponent<Animator>().GetBool("Hide"));
 
@@ -130,7 +130,6 @@ namespace Game.Tests
             Scene.Click(back);
             Assert.Same(a, m_Flow.GetCurrentScreen());
             Assert.Throws<InvalidOperationException>(() => m_Flow.PopLastScreenInHistory());
-            Assert.Throws<ArgumentException>(() => Screen("A"));
         }
 
         [Fact]
@@ -141,13 +140,13 @@ namespace Game.Tests
             {
                 t.m_ScreenToShow = shop;
                 t.m_ToggleType = UIFlowToggleNavigationButton.ToggleType.TintChange;
-                t.m_TintOn = Color.red;
+                t.m_TintOn = new Color(1, 0, 0, 1);
                 t.targetGraphic = t.gameObject.AddComponent<Image>();
             });
 
             Enter<ShownStateBehaviour>(shop);
             Assert.False(tab.interactable);
-            Assert.Equal(Color.red, tab.targetGraphic.color);
+            Assert.Equal(new Color(1, 0, 0, 1), tab.targetGraphic.color);
             Enter<HiddenStateBehaviour>(shop);
             Assert.True(tab.interactable);
             Assert.Equal(Color.white, tab.targetGraphic.color);

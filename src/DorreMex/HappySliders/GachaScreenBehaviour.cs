@@ -109,6 +109,9 @@ namespace DorreMex.HappySliders
 		{			
 			PlayerProfile.GetInstance().SetCurrentCharacter(m_CharacterName);
 			ApplicationController.Instance.CreateAndSetCharacter(m_CharacterName);
+			// Stands on the level's start, hidden as a character chosen in the shop is.
+			ApplicationController.Instance.ResetCharacter();
+			ApplicationController.Instance.HideCharacter();
 		}
 		#endregion
 

@@ -16,14 +16,14 @@ namespace DorreMex.HappySliders
         private Texture2D m_Screenshot;
 
         /// <summary>
-        /// Backs away from the map centre until the map's rows and its death ring fill the view's
-        /// height.
+        /// Backs away from the map centre along the view axis until the map's rows and its death ring
+        /// fill the view's height.
         /// </summary>
         public void Reposition(Vector3 mapCenter, int mapHeight)
         {
             float distance = (mapHeight + 2) * TileBehaviour.c_TileHeight * 0.5f / Mathf.Tan(Mathf.Deg2Rad * m_Camera.fieldOfView / 2);
             m_MapCenter = mapCenter;
-            m_FramingOffset = new Vector3(0, 0, -distance);
+            m_FramingOffset = Vector3.forward * -distance;
             transform.position = m_MapCenter + m_FramingOffset;
         }
 
@@ -34,7 +34,7 @@ namespace DorreMex.HappySliders
         {
             int width = m_Camera.pixelWidth;
             int height = m_Camera.pixelHeight;
-            if (m_Screenshot == null || m_Screenshot.width != width || m_Screenshot.height != height)
+            if (m_Screenshot == null)
             {
                 m_Screenshot = new Texture2D(width, height, TextureFormat.RGB24, false);
             }
