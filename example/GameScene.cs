@@ -10,7 +10,6 @@ using DorreMex.Framework.Facebook;
 using DorreMex.Framework.GUITools;
 using DorreMex.Framework.Localization;
 using DorreMex.Framework.NativeTools;
-using DorreMex.Framework.PatternsAndStructures;
 using DorreMex.Framework.Rendering;
 using DorreMex.HappySliders;
 using PhoneStandIn;

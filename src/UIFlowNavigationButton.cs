@@ -20,7 +20,7 @@ m_ScreenToHide,
 m_ScreenToHideTransition,
 m_ScreenToShow,
 m_ScreenToShowTransition,
-!m_IsBackButton && m_InsertInHistory);// The null ChangeScreen pushed for a back change is dropped, so the screen shown is the top again
-// and the next back goes below it.
+!m_IsBackButton && m_InsertInHistory);
+// Drops the null ChangeScreen pushed for this back change, so the next back goes below the shown screen.
 if(m_IsBackButton)
 {flowController.PopLastScreenInHistory();}}}}

@@ -40,7 +40,7 @@ namespace Game.Tests
             t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
-        internal static void Click(Button b)
+        internal static void Click(IPointerClickHandler b)
         {
             b.OnPointerClick(new PointerEventData());
         }
