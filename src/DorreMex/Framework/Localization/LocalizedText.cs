@@ -13,11 +13,12 @@ namespace DorreMex.Framework.Localization
         public string m_TextID;
 
         private readonly Dictionary<string, string> m_Variables = new Dictionary<string, string>();
+        private bool m_Forced;
 
         protected override void Start()
         {
             base.Start();
-            if (!string.IsNullOrEmpty(m_TextID))
+            if (!m_Forced && !string.IsNullOrEmpty(m_TextID))
             {
                 Localize();
             }
@@ -35,6 +36,7 @@ namespace DorreMex.Framework.Localization
 
         public void Localize()
         {
+            m_Forced = false;
             text = SingletonMonoBehaviour<LocalizationManager>.Instance.Localize(m_TextID, m_Variables);
         }
 
@@ -43,6 +45,7 @@ namespace DorreMex.Framework.Localization
         /// </summary>
         public void ForceText(string value)
         {
+            m_Forced = true;
             text = value;
         }
     }

@@ -1,0 +1,316 @@
+// F4 (widgets) on small stand-in hierarchies; AndroidBackButton is in FlowTests, CustomToggle in UITests.
+using System.Collections.Generic;
+using DorreMex.Framework.Extensions;
+using DorreMex.Framework.GUITools;
+using DorreMex.Framework.PatternsAndStructures;
+using DorreMex.HappySliders;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class WidgetTests
+    {
+        private static readonly Color s_Black = new Color(0, 0, 0, 1);
+
+        public WidgetTests()
+        {
+            Player.Reset();
+        }
+
+        private static void Frames(int count, float dt = 0.25f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Player.Frame(dt);
+            }
+        }
+
+        [Fact]
+        public void CountingTextCountsUpThroughItsModifierThenStopsAndCountsDownOnAPlainText()
+        {
+            CountingText score = Scene.Add<TextMeshProUGUI>("Score").gameObject.AddComponent<CountingText>();
+            score.SetStringModifier(v => v + " pts");
+            score.CountUp(100, 2);
+            Player.Frame(0.5f);
+            Assert.Equal("25 pts", score.GetComponent<TMP_Text>().text);
+            Frames(2, 1);
+            Assert.Equal("100 pts", score.GetComponent<TMP_Text>().text);
+            Assert.False(score.enabled);
+
+            CountingText timer = Scene.Add<Text>("Timer").gameObject.AddComponent<CountingText>();
+            timer.CountDown(40, 1);
+            Player.Frame(0.5f);
+            Assert.Equal("20", timer.GetComponent<Text>().text);
+        }
+
+        private static ExtendedToggle Tab(ToggleGroup group, bool on)
+        {
+            return Scene.Add<ExtendedToggle>("Tab", group.transform, t =>
+            {
+                t.isOn = on;
+                t.onClickEvent = new UnityEvent();
+                t.m_TargetGraphics.Add(t.gameObject.AddComponent<Image>());
+                t.m_FadeDuration = 1;
+                t.m_ColorTransition = true;
+                t.m_ColorTransitionCurve = AnimationCurve.Linear(0, 0, 1, 1);
+                t.m_OffColor = s_Black;
+                t.m_OnColor = Color.white;
+            });
+        }
+
+        [Fact]
+        public void ExtendedToggleSwallowsClicksWhileOnAndItsFadeEndsOnTheLatestState()
+        {
+            ToggleGroup group = Scene.Add<ToggleGroup>("Tabs");
+            ExtendedToggle a = Tab(group, true), b = Tab(group, false);
+            int clicks = 0;
+            b.onClickEvent.AddListener(() => clicks++);
+            Assert.Equal(s_Black, b.m_TargetGraphics[0].color);
+
+            Scene.Click(a);
+            Scene.Click(b);
+            Scene.Click(b);
+            Assert.Equal(1, clicks);
+            Assert.False(a.isOn);
+            Player.Frame(0.25f);
+            Player.Frame(0.25f);
+            Assert.Equal(new Color(0.25f, 0.25f, 0.25f, 1), b.m_TargetGraphics[0].color);
+            Frames(4);
+            Scene.Click(a);
+            Player.Frame(0.25f);
+            Scene.Click(b);
+            Frames(16);
+            Assert.Equal(Color.white, b.m_TargetGraphics[0].color);
+            Assert.Equal(s_Black, a.m_TargetGraphics[0].color);
+
+            a.m_FadeDuration = b.m_FadeDuration = 0;
+            Scene.Click(a);
+            Assert.Equal(Color.white, a.m_TargetGraphics[0].color);
+            Assert.Equal(s_Black, b.m_TargetGraphics[0].color);
+        }
+
+        [Fact]
+        public void MultiStateButtonCyclesThroughItsStatesAndIgnoresClicksWhenNotInteractable()
+        {
+            Sprite on = new Sprite(), off = new Sprite();
+            int[] fired = new int[3];
+            MultiStateButton button = Scene.Add<MultiStateButton>("Sound", null, b =>
+            {
+                b.m_AffectedImage = b.gameObject.AddComponent<Image>();
+                b.m_ButtonTextures = new List<Sprite> { on, off };
+                b.m_ButtonColors = new List<Color> { Color.white, s_Black, new Color(1, 0, 0, 1) };
+                b.m_ButtonEvents = new List<UnityEvent> { new UnityEvent(), null, new UnityEvent() };
+                b.m_ButtonEvents[0].AddListener(() => fired[0]++);
+                b.m_ButtonEvents[2].AddListener(() => fired[2]++);
+            });
+            Image image = button.GetComponent<Image>();
+
+            Scene.Click(button);
+            Assert.Same(off, image.sprite);
+            Assert.Equal(s_Black, image.color);
+            Scene.Click(button);
+            Assert.Same(off, image.sprite);
+            Assert.Equal(1, fired[2]);
+            Scene.Click(button);
+            Assert.Equal(0, button.m_ButtonState);
+            Assert.Same(on, image.sprite);
+            Assert.Equal(1, fired[0]);
+
+            button.interactable = false;
+            Scene.Click(button);
+            Assert.Equal(0, button.m_ButtonState);
+            button.m_ButtonState = 2;
+            button.OnButtonStateChange(false);
+            Assert.Equal(new Color(1, 0, 0, 1), image.color);
+            Assert.Equal(1, fired[2]);
+        }
+
+        [Fact]
+        public void EffectsDriveTheirAnimatorGraphicsAndSiblingOrder()
+        {
+            Transform panel = Scene.Node("Panel").transform;
+            FlashEffect flash = Scene.Add<FlashEffect>("Flash", panel, f => f.gameObject.AddComponent<Animator>());
+            Scene.Node("Content", panel);
+            flash.WaitMirrorFlash(2);
+            Animator animator = flash.GetComponent<Animator>();
+            Assert.Same(flash.transform, panel.GetChild(1));
+            Assert.True(animator.GetBool("MirrorFlash"));
+            Assert.Equal(2, animator.GetFloat("Speed"));
+            Assert.False(animator.GetBool("Reset"));
+            flash.ResetFlash();
+            Assert.True(animator.GetBool("Reset"));
+
+            Image a = Scene.Add<Image>("A", panel), b = Scene.Add<Image>("B", panel);
+            ColorGroup group = panel.gameObject.AddComponent<ColorGroup>();
+            Scene.Set(group, "m_Graphics", new List<Graphic> { a, null, b });
+            group.Color = s_Black;
+            Assert.Equal(s_Black, b.color);
+
+            a.gameObject.AddComponent<SpriteColorChanger>().ChangeColor("FF000080");
+            Assert.Equal(new Color(1, 0, 0, 128 / 255f), a.color);
+            Assert.Throws<System.ArgumentOutOfRangeException>(() => a.GetComponent<SpriteColorChanger>().ChangeColor("FF00"));
+
+            Transform deep = Scene.Node("Deep", Scene.Node("Group", flash.transform).transform).transform;
+            Scene.Node("Other", deep.parent).transform.SetAsFirstSibling();
+            panel.gameObject.AddComponent<AnimatorSiblingIndexSetter>().SetSiblingIndex(new AnimationEvent { stringParameter = "Deep", intParameter = 0 });
+            Assert.Same(deep, deep.parent.GetChild(0));
+        }
+
+        private sealed class Page : ScrollRectSnappingElement
+        {
+            public bool m_Active;
+
+            public override void OnActiveChange(bool active)
+            {
+                m_Active = active;
+            }
+        }
+
+        private static void Drag(ScrollRectSnapping scroll, float dx, bool fling)
+        {
+            scroll.OnInitializePotentialDrag(new PointerEventData());
+            scroll.OnBeginDrag(new PointerEventData());
+            scroll.OnDrag(new PointerEventData { position = new Vector2(dx, 0) });
+            Frames(fling ? 1 : 2, 0.1f);
+            scroll.OnEndDrag(new PointerEventData { position = new Vector2(dx, 0) });
+        }
+
+        [Fact]
+        public void SnappingScrollSettlesOnTheNearestPageOrFurtherAlongAFling()
+        {
+            Page[] pages = new Page[5];
+            ScrollRectSnapping scroll = Scene.Add<ScrollRectSnapping>("Pages", null, s =>
+            {
+                s.content = (RectTransform)Scene.Node("Content", s.transform).transform;
+                s.content.sizeDelta = new Vector2(500, 100);
+                for (int i = 0; i < 5; i++)
+                {
+                    pages[i] = Scene.Add<Page>("Page", s.content);
+                }
+            });
+            scroll.GoToPosition(2, true);
+            Assert.True(pages[2].m_Active);
+            Player.Frame(0.1f);
+
+            Drag(scroll, -80, false);
+            Assert.Equal(3, scroll.ActiveElementIndex);
+            Assert.False(pages[2].m_Active);
+            Frames(40, 0.1f);
+            Assert.Equal(0.75f, scroll.horizontalNormalizedPosition, 2);
+
+            Drag(scroll, 80, true);
+            Assert.Equal(0, scroll.ActiveElementIndex);
+            Assert.True(pages[0].m_Active);
+        }
+
+        [Fact]
+        public void ScrollHelpersForceTheHandleSizeAndOpenTheShopAtTheTop()
+        {
+            Scrollbar bar = Scene.Add<ScrollbarHandleSizeHack>("Bar", null, h =>
+            {
+                h.gameObject.AddComponent<Scrollbar>();
+                h.m_ForcedSize = 0.1f;
+            }).GetComponent<Scrollbar>();
+            Assert.Equal(0.1f, bar.size);
+            bar.size = 0.5f;
+            bar.value = 0.3f;
+            Assert.Equal(0.1f, bar.size);
+            bar.size = 0.5f;
+            bar.gameObject.SetActive(false);
+            bar.gameObject.SetActive(true);
+            Assert.Equal(0.1f, bar.size);
+
+            ScrollRect scroll = Scene.Add<ScrollRect>("Scroll", null, s =>
+            {
+                s.content = (RectTransform)Scene.Node("Content", s.transform).transform;
+                s.content.sizeDelta = new Vector2(100, 400);
+                s.content.gameObject.AddComponent<ShopScrollBehaviour>();
+            });
+            Assert.Equal(1, scroll.verticalNormalizedPosition, 3);
+        }
+
+        [Fact]
+        public void FloatingTextsShowOneAtATimeInArrivalOrder()
+        {
+            ScreenSpaceFloatingTextSpawner spawner = Scene.Add<ScreenSpaceFloatingTextSpawner>("Texts", null, s =>
+            {
+                s.transform.position = new Vector3(0, 10, 0);
+                ScreenSpaceFloatingText template = Scene.Add<ScreenSpaceFloatingText>("Text", s.transform, t =>
+                {
+                    t.gameObject.AddComponent<Text>();
+                    t.m_Duration = 1;
+                });
+                template.gameObject.SetActive(false);
+                Scene.Set(s, "m_Template", template.gameObject);
+                Scene.Set(s, "m_PoolCount", 2);
+            });
+            Text first = spawner.transform.GetChild(0).GetComponent<Text>(), second = spawner.transform.GetChild(1).GetComponent<Text>();
+
+            spawner.Pop("+1");
+            spawner.Pop("+2");
+            Assert.Equal("+1", first.text);
+            Assert.Equal(11, first.transform.position.y);
+            Assert.False(second.gameObject.activeSelf);
+            Frames(2, 0.5f);
+            Assert.Equal(0.5f, first.color.a);
+            Assert.False(first.gameObject.activeSelf);
+            Assert.Equal("+2", second.text);
+            Assert.True(second.gameObject.activeSelf);
+        }
+
+        private sealed class Bank : MiniMoneyzSpawner
+        {
+            public double m_Banked;
+
+            public override void MoneyzReachedDestination(MiniMoneyz money)
+            {
+                m_Banked += money.MoneyValue;
+                base.MoneyzReachedDestination(money);
+            }
+        }
+
+        [Fact]
+        public void ABurstSplitsTheAmountIntoWholeCoinsThatFlyToTheWalletAndReturnToThePool()
+        {
+            Transform canvas = Scene.Add<Canvas>("Canvas").transform;
+            GameObject coin = Scene.Add<MiniMoneyz>("Coin", null, m =>
+            {
+                m.m_TrailSpeedCurve = AnimationCurve.Linear(0, 0, 1, 1);
+                m.m_TrailScaleCurve = m.m_InitialDisplacementCurve = AnimationCurve.Linear(0, 1, 1, 1);
+                m.m_Duration = 1;
+            }).gameObject;
+            coin.SetActive(false);
+            ObjectPool pool = Scene.Add<ObjectPool>("Pool", canvas, p => Scene.Set(p, "m_Prefab", coin));
+            Transform wallet = Scene.Node("Wallet", canvas).transform;
+            wallet.position = new Vector3(100, 0, 0);
+            Bank bank = Scene.Add<Bank>("Bank", canvas, b =>
+            {
+                Scene.Set(b, "m_DestinationTransform", wallet);
+                Scene.Set(b, "m_MiniMoneyzPool", pool);
+                Scene.Set(b, "m_MaximumValue", 20);
+                Scene.Set(b, "m_MinimumSpawnCount", 1);
+                Scene.Set(b, "m_MaximumSpawnCount", 5);
+            });
+
+            bank.SpawnBurst(10, Vector3.zero);
+            MiniMoneyz[] coins = pool.GetComponentsInChildren<MiniMoneyz>();
+            double[] values = System.Array.ConvertAll(coins, c => c.MoneyValue);
+            System.Array.Sort(values);
+            Assert.Equal(new[] { 3.0, 3, 4 }, values);
+            Frames(2, 0.5f);
+            Assert.Equal(50, coins[0].transform.localPosition.x, 3);
+            Assert.Equal(10, bank.m_Banked);
+            Assert.Empty(pool.GetComponentsInChildren<MiniMoneyz>());
+
+            bank.SpawnBurst(10, Vector3.zero);
+            Assert.Equal(3, pool.transform.childCount);
+        }
+    }
+}
