@@ -136,10 +136,39 @@ namespace UnityEngine
         [SerializeField]
         private Vector2 m_SizeDelta = new Vector2(100, 100);
 
-        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 anchorMin { get => m_AnchorMin; set => KeepAnchoredPositions(() => m_AnchorMin = value); }
+        public Vector2 anchorMax { get => m_AnchorMax; set => KeepAnchoredPositions(() => m_AnchorMax = value); }
+        public Vector2 pivot { get => m_Pivot; set => KeepAnchoredPositions(() => m_Pivot = value); }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => KeepAnchoredPositions(() => m_SizeDelta = value); }
+
+        /// <summary>As in Unity, a rect change keeps the anchoredPosition of this rect and of those below it.</summary>
+        private void KeepAnchoredPositions(System.Action change)
+        {
+            List<RectTransform> rects = new List<RectTransform>();
+            CollectRects(this, rects);
+            Vector2[] kept = new Vector2[rects.Count];
+            for (int i = 0; i < rects.Count; i++)
+            {
+                kept[i] = rects[i].anchoredPosition;
+            }
+            change();
+            for (int i = 0; i < rects.Count; i++)
+            {
+                rects[i].anchoredPosition = kept[i];
+            }
+        }
+
+        private static void CollectRects(Transform t, List<RectTransform> rects)
+        {
+            if (t is RectTransform rect)
+            {
+                rects.Add(rect);
+            }
+            foreach (Transform child in t.m_Children)
+            {
+                CollectRects(child, rects);
+            }
+        }
 
         /// <summary>Size from sizeDelta, plus the parent's size between stretched anchors; position = -pivot × size.</summary>
         public Rect rect

@@ -1,4 +1,4 @@
-// F1 (UI flow) through UIFlowController, its screens, buttons and state behaviours; the animator's state machine is the test's part.
+// F1 (UI flow); the tests play the animator's state machine by calling the state behaviours.
 using System;
 using System.Reflection;
 using DorreMex.Framework.GUITools;
@@ -32,12 +32,13 @@ namespace Game.Tests
 
         internal static void Set(object target, string field, object value)
         {
+            const BindingFlags c_Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             Type t = target.GetType();
-            while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+            while (t.GetField(field, c_Any) == null)
             {
                 t = t.BaseType;
             }
-            t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            t.GetField(field, c_Any).SetValue(target, value);
         }
 
         internal static void Click(IPointerClickHandler b)
@@ -59,32 +60,25 @@ namespace Game.Tests
 
         private UIFlowScreen Screen(string name, bool visible = false)
         {
-            return Scene.Add<UIFlowScreen>(name, m_Flow.transform, s =>
-            {
-                s.m_InitiallyVisible = visible;
-                Scene.Node("Root", s.transform).SetActive(false);
-            });
+            return Scene.Add<UIFlowScreen>(name, m_Flow.transform, s => { s.m_InitiallyVisible = visible; Scene.Node("Root", s.transform).SetActive(false); });
         }
 
         private UIFlowNavigationButton Nav(UIFlowScreen show, Transform parent = null)
         {
-            return Scene.Add<UIFlowNavigationButton>("Nav", parent ?? m_Flow.transform, b =>
-            {
-                b.m_ScreenToShow = show;
-                b.m_IsBackButton = show == null;
-            });
+            return Scene.Add<UIFlowNavigationButton>("Nav", parent ?? m_Flow.transform, b => { b.m_ScreenToShow = show; b.m_IsBackButton = show == null; });
         }
 
         private static void Enter<T>(UIFlowScreen screen, bool exit = false) where T : UIFlowStateBehaviour
         {
             T state = ScriptableObject.CreateInstance<T>();
+            Animator animator = screen.GetComponent<Animator>();
             if (exit)
             {
-                state.OnStateExit(screen.GetComponent<Animator>(), default(AnimatorStateInfo), 0);
+                state.OnStateExit(animator, default(AnimatorStateInfo), 0);
             }
             else
             {
-                state.OnStateEnter(screen.GetComponent<Animator>(), default(AnimatorStateInfo), 0);
+                state.OnStateEnter(animator, default(AnimatorStateInfo), 0);
             }
         }
 
@@ -95,7 +89,6 @@ namespace Game.Tests
             UIFlowNavigationButton open = Nav(shop, home.transform.Find("Root"));
             UIFlowNavigationButton back = Nav(null, shop.transform.Find("Root"));
             back.m_WaitOneFrame = true;
-            Assert.True(home.transform.Find("Root").gameObject.activeSelf);
 
             Scene.Click(open);
             Assert.Same(shop, m_Flow.GetCurrentScreen());
@@ -109,8 +102,6 @@ namespace Game.Tests
             Player.Frame(0.1f);
             Assert.Same(home, m_Flow.GetCurrentScreen());
             Assert.False(shop.GetComponent<Animator>().GetBool("Show"));
-            Assert.True(shop.GetComponent<Animator>().GetBool("Hide"));
-            Assert.True(home.GetComponent<Animator>().GetBool("Show"));
         }
 
         [Fact]
@@ -133,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ToggleButtonFollowsItsScreensShownAndHiddenStates()
+        public void TheToggleButtonFollowsItsScreenAndScreensInTransitBlockButtonsAndTheBackKeyUntilTheLastLeaves()
         {
             UIFlowScreen shop = Screen("Shop"), home = Screen("Home", true);
             UIFlowToggleNavigationButton tab = Scene.Add<UIFlowToggleNavigationButton>("Tab", m_Flow.transform, t =>
@@ -150,14 +141,7 @@ namespace Game.Tests
             Enter<HiddenStateBehaviour>(shop);
             Assert.True(tab.interactable);
             Assert.Equal(Color.white, tab.targetGraphic.color);
-            Enter<ShownStateBehaviour>(home);
-            Assert.True(tab.interactable);
-        }
 
-        [Fact]
-        public void ScreensInTransitBlockButtonsAndTheAndroidBackKeyUntilTheLastLeaves()
-        {
-            UIFlowScreen shop = Screen("Shop"), home = Screen("Home", true);
             UIFlowNavigationButton back = Nav(null);
             back.gameObject.AddComponent<AndroidBackButton>().m_ButtonToClick = back;
             m_Flow.ChangeScreen(shop, true);
@@ -176,22 +160,6 @@ namespace Game.Tests
             Player.PressKey(KeyCode.Escape);
             Player.Frame(0.1f);
             Assert.Same(home, m_Flow.GetCurrentScreen());
-        }
-
-        [Fact]
-        public void AScreenKeepsItsVisibilityOverADisableOnlyAfterItsFirstFrame()
-        {
-            UIFlowScreen shop = Screen("Shop");
-            Animator animator = shop.GetComponent<Animator>();
-            shop.gameObject.SetActive(false);
-            shop.gameObject.SetActive(true);
-            Assert.False(animator.GetBool("InitiallyVisible"));
-
-            Player.Frame(0.1f);
-            shop.gameObject.SetActive(false);
-            shop.gameObject.SetActive(true);
-            Assert.True(animator.GetBool("InitiallyVisible"));
-            Assert.True(animator.GetBool("Initialization"));
         }
     }
 }

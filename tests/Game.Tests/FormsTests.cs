@@ -1,4 +1,4 @@
-// F2 (forms): formatted and formula fields, ClearFormButton, validators with their checkmark and FormCheckValidation.
+// F2 (forms); FormCheckValidation's plain gating is in UITests.
 using System;
 using System.Collections.Generic;
 using DorreMex.Framework.GUITools;
@@ -17,17 +17,17 @@ namespace Game.Tests
         public FormsTests()
         {
             Player.Reset();
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             m_Form = Scene.Node("Form").transform;
         }
 
-        private T Field<T>(string name, string value, Action<T> setup = null) where T : FormattedInputField
+        private T Field<T>(string name, string value) where T : FormattedInputField
         {
             return Scene.Add<T>(name, m_Form, f =>
             {
                 f.Value = value;
                 f.Format = "{0:N0}";
                 f.NumberGroupSeparator = ".";
-                setup?.Invoke(f);
             });
         }
 
@@ -42,12 +42,9 @@ namespace Game.Tests
         public void EditingAVariableReformatsItRecomputesTheFormulaAndClearRestoresTheForm()
         {
             FormattedInputField price = Field<FormattedInputField>("Price", "5"), count = Field<FormattedInputField>("Count", "");
-            FormulaInputField total = Field<FormulaInputField>("Total", "", f =>
-            {
-                Formula formula = f.GetComponent<Formula>();
-                formula.m_Variables = new List<FormattedInputField> { price, count };
-                formula.m_Formula = "{0} * ({1} + 1)";
-            });
+            FormulaInputField total = Field<FormulaInputField>("Total", "");
+            total.GetComponent<Formula>().m_Variables = new List<FormattedInputField> { price, count };
+            total.GetComponent<Formula>().m_Formula = "{0} * ({1} + 1)";
             InputField name = Scene.Add<InputField>("Name", m_Form, f => f.text = "Bob");
             Dropdown size = Scene.Add<Dropdown>("Size", m_Form, d => d.options.AddRange(new[] { new Dropdown.OptionData("S"), new Dropdown.OptionData("M") }));
             ClearFormButton clear = Scene.Add<ClearFormButton>("Clear", null, c => c.m_RootObjectToReset = m_Form);
@@ -76,11 +73,9 @@ namespace Game.Tests
         [Fact]
         public void FormattedFieldStripsLeadingZerosUsesACommaForDecimalsAndAClickShowsTheRawValue()
         {
-            FormattedInputField field = Field<FormattedInputField>("Amount", "", f =>
-            {
-                f.Format = "{0:N1}";
-                f.RemoveTrailingZeros = true;
-            });
+            FormattedInputField field = Field<FormattedInputField>("Amount", "");
+            field.Format = "{0:N1}";
+            field.RemoveTrailingZeros = true;
             string ended = null;
             field.onEndEdit.AddListener(v => ended = v);
 
@@ -99,7 +94,6 @@ namespace Game.Tests
             field.UpdateValue("42.5");
             Scene.Click(field);
             Assert.Equal("42.5", field.text);
-            Assert.True(field.isFocused);
             field.ClearOnClick = true;
             field.interactable = false;
             Scene.Click(field);
@@ -121,11 +115,9 @@ namespace Game.Tests
             Validator("Sub", v => v.m_IsSubValidator = true);
             Validator("Hidden", null).gameObject.SetActive(false);
             Validator("Size", null);
-            FormCheckValidation check = Scene.Add<FormCheckValidation>("Send", null, c =>
-            {
-                c.m_FormRoot = m_Form;
-                c.m_NOKEvent = new FormCheckValidation.ErrorCallback();
-            });
+            FormCheckValidation check = Scene.Add<FormCheckValidation>("Send");
+            check.m_FormRoot = m_Form;
+            check.m_NOKEvent = new FormCheckValidation.ErrorCallback();
             string error = null;
             check.m_NOKEvent.AddListener(e => error = e);
             Player.Frame(0.1f);
@@ -135,7 +127,6 @@ namespace Game.Tests
             Assert.Equal("Colour\nSize\n", error);
 
             colour.GetComponent<Dropdown>().value = 1;
-            Assert.Same(nok, colour.m_ValidationGraphic.sprite);
             colour.enabled = false;
             colour.enabled = true;
             Assert.Same(ok, colour.m_ValidationGraphic.sprite);

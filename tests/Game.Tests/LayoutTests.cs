@@ -23,12 +23,10 @@ namespace Game.Tests
 
         private static CustomGridLayout Grid(Transform parent, int columns, int cells)
         {
-            CustomGridLayout grid = Scene.Add<CustomGridLayout>("Grid", parent, g =>
-            {
-                g.m_CellSize = new Vector2(100, 50);
-                g.m_Spacing = new Vector2(10, 10);
-                g.m_RowOrColumnCount = columns;
-            });
+            CustomGridLayout grid = Scene.Add<CustomGridLayout>("Grid", parent);
+            grid.m_CellSize = new Vector2(100, 50);
+            grid.m_Spacing = new Vector2(10, 10);
+            grid.m_RowOrColumnCount = columns;
             for (int i = 0; i < cells; i++)
             {
                 Box("Cell" + i, grid.transform, 100, 50);
@@ -38,7 +36,7 @@ namespace Game.Tests
 
         private static void Near(Vector2 expected, Vector2 actual)
         {
-            Assert.True(expected == actual, "expected " + expected + ", got " + actual);
+            Assert.True(expected == actual, expected + " != " + actual);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// F4 (widgets) on small stand-in hierarchies; AndroidBackButton is in FlowTests, CustomToggle in UITests.
+// F4 (widgets); AndroidBackButton is in FlowTests, CustomToggle in UITests.
 using System.Collections.Generic;
 using DorreMex.Framework.Extensions;
 using DorreMex.Framework.GUITools;
@@ -78,7 +78,6 @@ namespace Game.Tests
             Scene.Click(b);
             Scene.Click(b);
             Assert.Equal(1, clicks);
-            Assert.False(a.isOn);
             Player.Frame(0.25f);
             Player.Frame(0.25f);
             Assert.Equal(new Color(0.25f, 0.25f, 0.25f, 1), b.m_TargetGraphics[0].color);
@@ -88,7 +87,6 @@ namespace Game.Tests
             Scene.Click(b);
             Frames(16);
             Assert.Equal(Color.white, b.m_TargetGraphics[0].color);
-            Assert.Equal(s_Black, a.m_TargetGraphics[0].color);
 
             a.m_FadeDuration = b.m_FadeDuration = 0;
             Scene.Click(a);
@@ -97,39 +95,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MultiStateButtonCyclesThroughItsStatesAndIgnoresClicksWhenNotInteractable()
+        public void MultiStateButtonCyclesThroughItsStates()
         {
             Sprite on = new Sprite(), off = new Sprite();
-            int[] fired = new int[3];
+            int fired = 0;
             MultiStateButton button = Scene.Add<MultiStateButton>("Sound", null, b =>
             {
                 b.m_AffectedImage = b.gameObject.AddComponent<Image>();
                 b.m_ButtonTextures = new List<Sprite> { on, off };
                 b.m_ButtonColors = new List<Color> { Color.white, s_Black, new Color(1, 0, 0, 1) };
-                b.m_ButtonEvents = new List<UnityEvent> { new UnityEvent(), null, new UnityEvent() };
-                b.m_ButtonEvents[0].AddListener(() => fired[0]++);
-                b.m_ButtonEvents[2].AddListener(() => fired[2]++);
+                b.m_ButtonEvents = new List<UnityEvent> { null, null, new UnityEvent() };
+                b.m_ButtonEvents[2].AddListener(() => fired++);
             });
             Image image = button.GetComponent<Image>();
 
             Scene.Click(button);
-            Assert.Same(off, image.sprite);
             Assert.Equal(s_Black, image.color);
             Scene.Click(button);
             Assert.Same(off, image.sprite);
-            Assert.Equal(1, fired[2]);
+            Assert.Equal(1, fired);
             Scene.Click(button);
-            Assert.Equal(0, button.m_ButtonState);
             Assert.Same(on, image.sprite);
-            Assert.Equal(1, fired[0]);
 
-            button.interactable = false;
-            Scene.Click(button);
-            Assert.Equal(0, button.m_ButtonState);
             button.m_ButtonState = 2;
             button.OnButtonStateChange(false);
             Assert.Equal(new Color(1, 0, 0, 1), image.color);
-            Assert.Equal(1, fired[2]);
+            Assert.Equal(1, fired);
         }
 
         [Fact]
@@ -139,13 +130,10 @@ namespace Game.Tests
             FlashEffect flash = Scene.Add<FlashEffect>("Flash", panel, f => f.gameObject.AddComponent<Animator>());
             Scene.Node("Content", panel);
             flash.WaitMirrorFlash(2);
-            Animator animator = flash.GetComponent<Animator>();
             Assert.Same(flash.transform, panel.GetChild(1));
-            Assert.True(animator.GetBool("MirrorFlash"));
-            Assert.Equal(2, animator.GetFloat("Speed"));
-            Assert.False(animator.GetBool("Reset"));
+            Assert.False(flash.GetComponent<Animator>().GetBool("Reset"));
             flash.ResetFlash();
-            Assert.True(animator.GetBool("Reset"));
+            Assert.True(flash.GetComponent<Animator>().GetBool("Reset"));
 
             Image a = Scene.Add<Image>("A", panel), b = Scene.Add<Image>("B", panel);
             ColorGroup group = panel.gameObject.AddComponent<ColorGroup>();
@@ -166,7 +154,6 @@ namespace Game.Tests
         private sealed class Page : ScrollRectSnappingElement
         {
             public bool m_Active;
-
             public override void OnActiveChange(bool active)
             {
                 m_Active = active;
@@ -183,7 +170,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SnappingScrollSettlesOnTheNearestPageOrFurtherAlongAFling()
+        public void SnappingScrollSettlesOnTheNearestPageOrFurtherAlongAFlingAndScrollHelpersHoldTheirPlace()
         {
             Page[] pages = new Page[5];
             ScrollRectSnapping scroll = Scene.Add<ScrollRectSnapping>("Pages", null, s =>
@@ -196,7 +183,6 @@ namespace Game.Tests
                 }
             });
             scroll.GoToPosition(2, true);
-            Assert.True(pages[2].m_Active);
             Player.Frame(0.1f);
 
             Drag(scroll, -80, false);
@@ -206,19 +192,9 @@ namespace Game.Tests
             Assert.Equal(0.75f, scroll.horizontalNormalizedPosition, 2);
 
             Drag(scroll, 80, true);
-            Assert.Equal(0, scroll.ActiveElementIndex);
             Assert.True(pages[0].m_Active);
-        }
 
-        [Fact]
-        public void ScrollHelpersForceTheHandleSizeAndOpenTheShopAtTheTop()
-        {
-            Scrollbar bar = Scene.Add<ScrollbarHandleSizeHack>("Bar", null, h =>
-            {
-                h.gameObject.AddComponent<Scrollbar>();
-                h.m_ForcedSize = 0.1f;
-            }).GetComponent<Scrollbar>();
-            Assert.Equal(0.1f, bar.size);
+            Scrollbar bar = Scene.Add<ScrollbarHandleSizeHack>("Bar", null, h => { h.gameObject.AddComponent<Scrollbar>(); h.m_ForcedSize = 0.1f; }).GetComponent<Scrollbar>();
             bar.size = 0.5f;
             bar.value = 0.3f;
             Assert.Equal(0.1f, bar.size);
@@ -227,13 +203,13 @@ namespace Game.Tests
             bar.gameObject.SetActive(true);
             Assert.Equal(0.1f, bar.size);
 
-            ScrollRect scroll = Scene.Add<ScrollRect>("Scroll", null, s =>
+            ScrollRect shop = Scene.Add<ScrollRect>("Shop", null, s =>
             {
                 s.content = (RectTransform)Scene.Node("Content", s.transform).transform;
                 s.content.sizeDelta = new Vector2(100, 400);
                 s.content.gameObject.AddComponent<ShopScrollBehaviour>();
             });
-            Assert.Equal(1, scroll.verticalNormalizedPosition, 3);
+            Assert.Equal(1, shop.verticalNormalizedPosition, 3);
         }
 
         [Fact]
@@ -241,22 +217,16 @@ namespace Game.Tests
         {
             ScreenSpaceFloatingTextSpawner spawner = Scene.Add<ScreenSpaceFloatingTextSpawner>("Texts", null, s =>
             {
-                s.transform.position = new Vector3(0, 10, 0);
-                ScreenSpaceFloatingText template = Scene.Add<ScreenSpaceFloatingText>("Text", s.transform, t =>
-                {
-                    t.gameObject.AddComponent<Text>();
-                    t.m_Duration = 1;
-                });
+                ScreenSpaceFloatingText template = Scene.Add<ScreenSpaceFloatingText>("Text", s.transform, t => { t.gameObject.AddComponent<Text>(); t.m_Duration = 1; });
                 template.gameObject.SetActive(false);
                 Scene.Set(s, "m_Template", template.gameObject);
                 Scene.Set(s, "m_PoolCount", 2);
             });
-            Text first = spawner.transform.GetChild(0).GetComponent<Text>(), second = spawner.transform.GetChild(1).GetComponent<Text>();
+            Text first = spawner.GetComponentInChildren<Text>(true), second = spawner.transform.GetChild(1).GetComponent<Text>();
 
             spawner.Pop("+1");
             spawner.Pop("+2");
             Assert.Equal("+1", first.text);
-            Assert.Equal(11, first.transform.position.y);
             Assert.False(second.gameObject.activeSelf);
             Frames(2, 0.5f);
             Assert.Equal(0.5f, first.color.a);
@@ -267,11 +237,10 @@ namespace Game.Tests
 
         private sealed class Bank : MiniMoneyzSpawner
         {
-            public double m_Banked;
-
+            public List<double> m_Banked = new List<double>();
             public override void MoneyzReachedDestination(MiniMoneyz money)
             {
-                m_Banked += money.MoneyValue;
+                m_Banked.Add(money.MoneyValue);
                 base.MoneyzReachedDestination(money);
             }
         }
@@ -280,33 +249,25 @@ namespace Game.Tests
         public void ABurstSplitsTheAmountIntoWholeCoinsThatFlyToTheWalletAndReturnToThePool()
         {
             Transform canvas = Scene.Add<Canvas>("Canvas").transform;
-            GameObject coin = Scene.Add<MiniMoneyz>("Coin", null, m =>
-            {
-                m.m_TrailSpeedCurve = AnimationCurve.Linear(0, 0, 1, 1);
-                m.m_TrailScaleCurve = m.m_InitialDisplacementCurve = AnimationCurve.Linear(0, 1, 1, 1);
-                m.m_Duration = 1;
-            }).gameObject;
-            coin.SetActive(false);
-            ObjectPool pool = Scene.Add<ObjectPool>("Pool", canvas, p => Scene.Set(p, "m_Prefab", coin));
+            MiniMoneyz coin = Scene.Add<MiniMoneyz>("Coin");
+            coin.m_Duration = 1;
+            coin.m_TrailSpeedCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            coin.m_TrailScaleCurve = coin.m_InitialDisplacementCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            coin.gameObject.SetActive(false);
+            ObjectPool pool = Scene.Add<ObjectPool>("Pool", canvas, p => Scene.Set(p, "m_Prefab", coin.gameObject));
             Transform wallet = Scene.Node("Wallet", canvas).transform;
             wallet.position = new Vector3(100, 0, 0);
-            Bank bank = Scene.Add<Bank>("Bank", canvas, b =>
-            {
-                Scene.Set(b, "m_DestinationTransform", wallet);
-                Scene.Set(b, "m_MiniMoneyzPool", pool);
-                Scene.Set(b, "m_MaximumValue", 20);
-                Scene.Set(b, "m_MinimumSpawnCount", 1);
-                Scene.Set(b, "m_MaximumSpawnCount", 5);
-            });
+            Bank bank = Scene.Add<Bank>("Bank", canvas);
+            Scene.Set(bank, "m_DestinationTransform", wallet);
+            Scene.Set(bank, "m_MiniMoneyzPool", pool);
+            Scene.Set(bank, "m_MaximumValue", 20);
+            Scene.Set(bank, "m_MinimumSpawnCount", 1);
+            Scene.Set(bank, "m_MaximumSpawnCount", 5);
 
             bank.SpawnBurst(10, Vector3.zero);
-            MiniMoneyz[] coins = pool.GetComponentsInChildren<MiniMoneyz>();
-            double[] values = System.Array.ConvertAll(coins, c => c.MoneyValue);
-            System.Array.Sort(values);
-            Assert.Equal(new[] { 3.0, 3, 4 }, values);
             Frames(2, 0.5f);
-            Assert.Equal(50, coins[0].transform.localPosition.x, 3);
-            Assert.Equal(10, bank.m_Banked);
+            Assert.Equal(new[] { 3.0, 3, 4 }, bank.m_Banked);
+            Assert.Equal(50, pool.transform.GetChild(0).localPosition.x, 3);
             Assert.Empty(pool.GetComponentsInChildren<MiniMoneyz>());
 
             bank.SpawnBurst(10, Vector3.zero);

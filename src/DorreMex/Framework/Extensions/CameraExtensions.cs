@@ -4,11 +4,12 @@ namespace DorreMex.Framework.Extensions {
     public static class CameraExtensions {
 
         public static void AddCulling(this Camera c, string maskName) {
-            c.cullingMask += 1 << LayerMask.NameToLayer(maskName);
+            // Bit operations, so adding a layer already culled or removing one that isn't changes nothing.
+            c.cullingMask |= 1 << LayerMask.NameToLayer(maskName);
         }
 
         public static void RemoveCulling(this Camera c, string maskName) {
-            c.cullingMask -= 1 << LayerMask.NameToLayer(maskName);
+            c.cullingMask &= ~(1 << LayerMask.NameToLayer(maskName));
         }
 
         public static Vector2 GetNormalizedScreenPosition(this Camera c, Vector3 position) {

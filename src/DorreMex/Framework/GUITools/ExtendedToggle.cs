@@ -84,6 +84,8 @@ namespace DorreMex.Framework.GUITools
         {
             // The clock counts down from the duration, so progress runs from 0 up to 1.
             m_Clock = m_FadeDuration;
+            // An unfinished fade to off would otherwise play on afterwards and end off.
+            m_ToggleOnInProgress = false;
 
             m_ToggleOffInProgress = true;
             if (m_FadeDuration == 0)
@@ -96,7 +98,8 @@ namespace DorreMex.Framework.GUITools
         {
             if (m_ToggleOffInProgress ||m_ToggleOnInProgress)
             {
-                float progress = Mathf.Clamp01(1 - m_Clock / m_FadeDuration);
+                // With no fade, progress jumps to the end (0/0 would give NaN).
+                float progress = m_FadeDuration > 0 ? Mathf.Clamp01(1 - m_Clock / m_FadeDuration) : (isOn ? 1 : 0);
                 UpdateAt(progress);
 
                 if (m_ToggleOffInProgress)

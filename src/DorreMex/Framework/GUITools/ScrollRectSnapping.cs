@@ -110,6 +110,8 @@ namespace DorreMex.Framework.GUITools {
         }
 
         protected override void LateUpdate() {
+            // The base tracks the drag velocity that OnEndDrag reads.
+            base.LateUpdate();
             if (m_Snap) {
                 // Each frame covers the decelerationRate fraction of the remaining distance, so
                 // how fast it settles depends on frame rate.
