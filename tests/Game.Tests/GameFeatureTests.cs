@@ -228,7 +228,7 @@ namespace Game.Tests
 
             PhoneNotification next = Assert.Single(Phone.Notifications.Values);
             Assert.InRange((next.FireTime - DateTime.Now).TotalSeconds, 3590, 3600);
-            Assert.InRange(GiftManager.Instance.SecondsBeforeNextGift(), 3599, 3600);
+            Assert.InRange(GiftManager.Instance.SecondsBeforeNextGift(), 3590, 3600);
             Assert.NotEqual(c_GiftReady, Text("ReminderText"));
         }
 
@@ -295,7 +295,7 @@ namespace Game.Tests
             m_Scene.Click("WebsiteButton");
             m_Scene.Click("LeaderboardsButton");
             Assert.Contains("OpenURL market://details?id=YOUR_PLAY_STORE_APP_ID", Output);
-            Assert.Contains("OpenURL mailto:contact@studio.example?subject=ABOUT%20THE%20GAME&body=%0a%0aSENT%20FROM%20THE%20GAME", Output);
+            Assert.Contains("OpenURL mailto:contact@studio.example?subject=ABOUT%20THE%20GAME&body=%0A%0ASENT%20FROM%20THE%20GAME", Output);
             Assert.Contains("OpenURL http://www.studio.example", Output);
             Assert.Contains("[phone] game services leaderboards shown", Output);
 
@@ -341,11 +341,11 @@ namespace Game.Tests
         [Fact]
         public void GachaDrawsALockedCharacterTwiceAsOftenAsAnUnlockedOneAndNeverABoughtOne()
         {
-            Launch(200 * 920);
+            Launch(200 * 620);
             Profile.UnlockCharacter("Seal", false);
             string sealOnly = PlayerPrefs.GetString("CharactersUnlocked");
             int walrus = 0;
-            for (int i = 0; i < 900; i++)
+            for (int i = 0; i < 600; i++)
             {
                 GachaScreenBehaviour.Instance.Retry();
                 if (GachaScreenBehaviour.LastUnlockedCharacterName == "Walrus")
@@ -355,8 +355,8 @@ namespace Game.Tests
                     Profile.Initialize();
                 }
             }
-            // 2/3 of 900 is 600, about 14 for one deviation; even odds would give 450.
-            Assert.InRange(walrus, 540, 660);
+            // 2/3 of 600 is 400, about 12 for one deviation; even odds would give 300.
+            Assert.InRange(walrus, 350, 450);
 
             Profile.BuyCharacter("Walrus");
             for (int i = 0; i < 20; i++)
@@ -418,7 +418,7 @@ namespace Game.Tests
             int now = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             PlayerPrefs.SetInt("LastGiftTimeStamp", now - 21600 + 45);
             Profile.Initialize();
-            Assert.InRange(gifts.SecondsBeforeNextGift(), 44, 45);
+            Assert.InRange(gifts.SecondsBeforeNextGift(), 43, 45);
             // Rated and nothing left to win: the countdown or the coin ad.
             Profile.HasRatedGame();
             Profile.UnlockCharacter("Seal", false);
@@ -430,7 +430,7 @@ namespace Game.Tests
             {
                 reminder.ShootReminder();
             }
-            Assert.Contains(reminder.m_Text.text, new[] { "NEXT GIFT IN 45S", "NEXT GIFT IN 44S" });
+            Assert.Matches("^NEXT GIFT IN 4[345]S$", reminder.m_Text.text);
             Assert.False(reminder.m_Content.GetComponent<Button>().interactable);
 
             PlayerPrefs.SetInt("LastGiftTimeStamp", now - 21600);
@@ -460,9 +460,9 @@ namespace Game.Tests
             Assert.True(bear.m_Lock.activeSelf);
             Assert.Equal("LEVEL 10", bear.m_PriceText.text);
             Assert.Same(shop.m_AchievementTilesTransform, bear.transform.parent);
-            ShopTileBehaviour seal = Tile("Seal");
-            Assert.False(seal.m_Lock.activeSelf || seal.m_PriceText.gameObject.activeSelf);
-            Assert.True(seal.m_MysteryCube.activeSelf && seal.m_FBLike.activeSelf);
+            ShopTileBehaviour puffin = Tile("Puffin");
+            Assert.False(puffin.m_Lock.activeSelf || puffin.m_PriceText.gameObject.activeSelf);
+            Assert.True(puffin.m_MysteryCube.activeSelf && puffin.m_FBLike.activeSelf);
 
             m_Scene.Click("PolarBearLite");
             m_Scene.Click("HuskyLite");

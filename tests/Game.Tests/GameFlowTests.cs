@@ -440,7 +440,7 @@ namespace Game.Tests
                 }
                 Assert.InRange(decoyed.Count(t => t.HasCoin), 1, 3);
                 Assert.Contains(decoyed, t => t.HasCoin && t.IsMainPathTile);
-                Assert.DoesNotContain(decoyed, t => t.IsDeath && t.IsMainPathTile);
+                Assert.DoesNotContain(decoyed, t => (t.IsDeath || t.IsObstacle) && t.IsMainPathTile);
                 // Water reaches every death tile from the ring through death tiles.
                 var wet = new HashSet<IntVector2>(decoyed.Where(t => t.IsDeath && (t.Position.x % 6 == 0 || t.Position.y % 9 == 0)).Select(t => t.Position));
                 for (int n = 0; n != wet.Count; )

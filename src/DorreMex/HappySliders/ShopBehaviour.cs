@@ -70,9 +70,8 @@ namespace DorreMex.HappySliders
 		
 		public bool HasCharactersToUnlock()
 		{
-			// Compares the profile's total unlocked count, which may include non-gacha characters,
-			// with the gacha character count.
-			return PlayerProfile.GetInstance().UnlockedCharacterCount < GetAllGachaCharacters().Count;
+			// True while a gacha character is still locked; characters unlocked otherwise don't count.
+			return GetAllGachaCharacters().Exists(data => !PlayerProfile.GetInstance().HasUnlockedCharacter(data.Name));
 		}
 		
 		public void PreloadShop()
