@@ -715,7 +715,7 @@ namespace DorreMex.Example
         }
 
         /// <summary>
-        /// The level from the map logic (@ the character, O the hole, # obstacles, $ coins, ~ water), then the
+        /// The level from the map logic (@ the character, O the hole, # obstacles, $ coins, ~ water, * the score's risen tiles), then the
         /// current screen, the active texts and buttons, and the open phone dialog.
         /// </summary>
         public void Look(TextWriter output)
@@ -739,6 +739,7 @@ namespace DorreMex.Example
                     TileBehaviour visual;
                     visuals.TryGetValue(Key(x, y), out visual);
                     char c = at == Key(x, y) ? '@'
+                        : visual != null && visual.GetComponent<Animator>().GetBool("Rise") ? '*'
                         : tile.IsObjective ? 'O'
                         : tile.IsObstacle ? '#'
                         : tile.IsDeath ? '~'
