@@ -30,7 +30,7 @@ namespace DorreMex.Example
     /// </summary>
     public class GameScene
     {
-        public const float c_FrameTime = 1f / 60f;
+        private const float c_FrameTime = 1f / 60f;
         private const float c_FloatingTextLife = 1f;
         private const int c_SwipeFrames = 6;
         private const float c_SwipeLength = 300;
@@ -627,6 +627,7 @@ namespace DorreMex.Example
             animator.ResetTrigger(trigger);
             return true;
         }
+
         private static int Key(int x, int y)
         {
             return x * 1000 + y;
@@ -718,7 +719,7 @@ namespace DorreMex.Example
         /// The level from the map logic (@ the character, O the hole, # obstacles, $ coins, ~ water, * the score's risen tiles), then the
         /// current screen, the active texts and buttons, and the open phone dialog.
         /// </summary>
-        public void Look(TextWriter output)
+        private void Look(TextWriter output)
         {
             MapBehaviour map = Map;
             Dictionary<int, TileBehaviour> visuals = new Dictionary<int, TileBehaviour>();

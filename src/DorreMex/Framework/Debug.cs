@@ -16,7 +16,7 @@ namespace DorreMex.Framework
         }
 
         /// <summary>
-        /// Joins the parts into one message, so callers need not build the string themselves.
+        /// Joins the parts into one message.
         /// </summary>
         public static void LogErrorCat(params object[] parts)
         {

@@ -4,17 +4,16 @@ using UnityEngine;
 namespace DorreMex.Framework.EditorTools
 {
     /// <summary>
-    /// Marks a string field holding the Resources path of the asset that ScriptableObjectExtended.Load puts
-    /// into the field named TargetFieldName.
+    /// Marks the string field holding the Resources path of the named field's asset; see ScriptableObjectExtended.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class LoadOnDemandAttribute : PropertyAttribute
     {
-        public readonly string TargetFieldName;
+        public readonly string m_TargetFieldName;
 
         public LoadOnDemandAttribute(string targetFieldName)
         {
-            TargetFieldName = targetFieldName;
+            m_TargetFieldName = targetFieldName;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DorreMex.Framework.EditorTools
         /// Loads the field named fieldName, or every on-demand field when it is null. Resources here answer
         /// at once, so an asynchronous load completes before returning as well.
         /// </summary>
-        public void Load(string fieldName = null, bool async = false)
+        public void Load(string fieldName, bool async = false)
         {
             ForEachOnDemandField(fieldName, (target, path) =>
             {
@@ -38,7 +38,7 @@ namespace DorreMex.Framework.EditorTools
             });
         }
 
-        public void Unload(string fieldName = null)
+        public void Unload(string fieldName)
         {
             ForEachOnDemandField(fieldName, (target, path) => target.SetValue(this, null));
         }
@@ -50,15 +50,15 @@ namespace DorreMex.Framework.EditorTools
                 foreach (FieldInfo pathField in type.GetFields(c_FieldFlags))
                 {
                     var attribute = pathField.GetCustomAttribute<LoadOnDemandAttribute>();
-                    if (attribute == null || (fieldName != null && attribute.TargetFieldName != fieldName))
+                    if (attribute == null || (fieldName != null && attribute.m_TargetFieldName != fieldName))
                     {
                         continue;
                     }
 
-                    FieldInfo target = FindField(attribute.TargetFieldName);
+                    FieldInfo target = FindField(attribute.m_TargetFieldName);
                     if (target == null)
                     {
-                        Debug.LogError("No field " + attribute.TargetFieldName + " on " + GetType().Name);
+                        Debug.LogError("No field " + attribute.m_TargetFieldName + " on " + GetType().Name);
                         continue;
                     }
                     action(target, (string)pathField.GetValue(this));

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace DorreMex.Framework.Math
 {
     [Serializable]
-    public struct IntVector2 : IEquatable<IntVector2>
+    public struct IntVector2
     {
         public int x;
         public int y;
@@ -61,11 +61,6 @@ namespace DorreMex.Framework.Math
             return !(a == b);
         }
 
-        public bool Equals(IntVector2 other)
-        {
-            return this == other;
-        }
-
         public override bool Equals(object obj)
         {
             return obj is IntVector2 && this == (IntVector2)obj;
@@ -74,11 +69,6 @@ namespace DorreMex.Framework.Math
         public override int GetHashCode()
         {
             return x * 73856093 ^ y * 19349663;
-        }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ")";
         }
     }
 }

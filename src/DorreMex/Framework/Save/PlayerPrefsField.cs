@@ -10,7 +10,7 @@ namespace DorreMex.Framework.Save
     public class PlayerPrefsField<T>
     {
         /// <summary>
-        /// How a stored value and another copy of it are reconciled; Replace keeps the newest.
+        /// Only Replace: a save overwrites the stored value.
         /// </summary>
         public enum MergeMethod
         {
@@ -18,13 +18,11 @@ namespace DorreMex.Framework.Save
         }
 
         protected readonly string m_Key;
-        protected readonly MergeMethod m_MergeMethod;
         private T m_Value;
 
         public PlayerPrefsField(string key, T defaultValue, MergeMethod mergeMethod)
         {
             m_Key = key;
-            m_MergeMethod = mergeMethod;
             m_Value = PlayerPrefs.HasKey(key) ? Read() : defaultValue;
         }
 

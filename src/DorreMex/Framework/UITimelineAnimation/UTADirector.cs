@@ -23,7 +23,10 @@ namespace DorreMex.Framework.UITimelineAnimation
         {
             var director = GetComponent<PlayableDirector>();
             var timeline = director != null ? director.playableAsset as TimelineAsset : null;
-            if (timeline == null) return;
+            if (timeline == null)
+            {
+                return;
+            }
 
             var ids = new HashSet<string>();
             foreach (var track in timeline.GetOutputTracks())
@@ -32,7 +35,9 @@ namespace DorreMex.Framework.UITimelineAnimation
                 {
                     var eventClip = clip.asset as UTAEvent;
                     if (eventClip == null || string.IsNullOrEmpty(eventClip.m_EventUUID) || ids.Add(eventClip.m_EventUUID))
+                    {
                         continue;
+                    }
                     eventClip.m_EventUUID = Guid.NewGuid().ToString();
                     AddEvent(eventClip.m_EventUUID);
                 }

@@ -11,7 +11,10 @@ namespace DorreMex.Framework.UITimelineAnimation
         public override void OnBehaviourPlay(Playable playable, FrameData info)
         {
             // Like events, the animation starts only on real playback.
-            if (info.evaluationType == FrameData.EvaluationType.Playback) m_Animator.SetTrigger(m_Trigger);
+            if (info.evaluationType == FrameData.EvaluationType.Playback)
+            {
+                m_Animator.SetTrigger(m_Trigger);
+            }
         }
     }
 }
