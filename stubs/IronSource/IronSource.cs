@@ -36,19 +36,9 @@ public class IronSourceError
 
 public class IronSourcePlacement
 {
-    private readonly string m_Name;
-
-    public IronSourcePlacement(string name)
-    {
-        m_Name = name;
-    }
-
-    public override string ToString() => m_Name;
 }
 
-/// <summary>
-/// Loads always succeed. Like the SDK, every event is raised later, on the main thread, by IronSourceEvents.
-/// </summary>
+/// <summary>Loads always succeed. Like the SDK, every event is raised later, on the main thread, by IronSourceEvents.</summary>
 public class IronSource
 {
     public static IronSource Agent { get; } = new IronSource();
@@ -132,7 +122,7 @@ public class IronSource
         IronSourceEvents.Raise(IronSourceEvents.RewardedVideoAdOpened);
         if (watched)
         {
-            IronSourceEvents.Raise(() => IronSourceEvents.RewardedVideoAdRewarded(new IronSourcePlacement(placementName)));
+            IronSourceEvents.Raise(() => IronSourceEvents.RewardedVideoAdRewarded(new IronSourcePlacement()));
         }
         IronSourceEvents.Raise(IronSourceEvents.RewardedVideoAdClosed);
     }

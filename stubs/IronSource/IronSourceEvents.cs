@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>
-/// As in Unity, the SDK's callbacks reach the game on the main thread in a later frame: the agent queues them and
-/// this component's Update raises them (a synchronous load event would land inside BaseAd._Load before it marks
-/// the load in progress).
-/// </summary>
+/// <summary>As in Unity, the SDK's callbacks reach the game in a later frame: the agent queues them, Update raises them.</summary>
 public class IronSourceEvents : MonoBehaviour
 {
 #pragma warning disable CS0067 // raised by the SDK only on failures and clicks, which the stand-in never has
@@ -76,19 +72,12 @@ public class IronSourceEvents : MonoBehaviour
     }
 }
 
-/// <summary>
-/// Host and test switches of the ads stand-in.
-/// </summary>
 public static class IronSourceStandIn
 {
-    /// <summary>
-    /// One-shot: the next rewarded video is watched to the end (rewarded), then this resets.
-    /// </summary>
+    /// <summary>One-shot: the next rewarded video is watched to the end (rewarded), then this resets.</summary>
     public static bool WatchNextRewardedVideo;
 
-    /// <summary>
-    /// For tests: forgets the subscribers of earlier ad units, pending callbacks and loaded ads.
-    /// </summary>
+    /// <summary>For tests: forgets the subscribers of earlier ad units, pending callbacks and loaded ads.</summary>
     public static void Reset()
     {
         WatchNextRewardedVideo = false;

@@ -14,15 +14,11 @@ namespace PhoneStandIn
 
     public class PhoneNotification
     {
-        public int Id;
         public string Title;
-        public string Content;
         public DateTime FireTime;
     }
 
-    /// <summary>
-    /// A dialog stays open until the host or a test presses one of its buttons; later dialogs wait behind it.
-    /// </summary>
+    /// <summary>A dialog stays open until the host or a test presses one of its buttons; later dialogs wait behind it.</summary>
     public static class Phone
     {
         private static readonly List<PhoneDialog> s_Dialogs = new List<PhoneDialog>();
@@ -83,7 +79,7 @@ namespace PhoneStandIn
 
         public static void ScheduleNotification(int id, string title, string content, DateTime fireTime)
         {
-            Notifications[id] = new PhoneNotification { Id = id, Title = title, Content = content, FireTime = fireTime };
+            Notifications[id] = new PhoneNotification { Title = title, FireTime = fireTime };
             Print("notification " + id + " at " + fireTime.ToString("u") + ": " + title + " / " + content);
         }
 

@@ -4,9 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    /// <summary>
-    /// The text is kept as given, rich-text tags included, as TMP's text property returns it.
-    /// </summary>
+    /// <summary>The text is kept as given, rich-text tags included, as TMP's text property returns it.</summary>
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] private string m_text = string.Empty;

@@ -11,15 +11,7 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void OnEnable()
-        {
-        }
-
         protected virtual void Start()
-        {
-        }
-
-        protected virtual void OnDisable()
         {
         }
 
@@ -33,67 +25,29 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    /// <summary>
-    /// The host fills position (screen pixels) when it feeds a click or a drag.
-    /// </summary>
+    /// <summary>The host fills position (screen pixels) when it feeds a click or a drag.</summary>
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IInitializePotentialDragHandler : IEventSystemHandler
-    {
-        void OnInitializePotentialDrag(PointerEventData eventData);
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
-    }
-
     public enum EventTriggerType
     {
-        PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select,
-        Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+        PointerDown, PointerClick
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler
     {
         [SerializeField] private List<Entry> m_Delegates;
 
         public List<Entry> triggers
         {
             get { return m_Delegates ?? (m_Delegates = new List<Entry>()); }
-            set { m_Delegates = value; }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -104,11 +58,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerDown, eventData);
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            Execute(EventTriggerType.PointerUp, eventData);
         }
 
         private void Execute(EventTriggerType id, BaseEventData eventData)

@@ -22,11 +22,6 @@ namespace UnityEngine.Events
             get { return m_Calls ?? (m_Calls = new List<Delegate>()); }
         }
 
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
-        }
-
         /// <summary>
         /// Stands in for a listener wired in the Inspector: serialized, so Instantiate copies it with its target remapped.
         /// The argument is a fixed int, float, string, bool or Object, as the Inspector offers; null passes the event's own.
@@ -55,19 +50,7 @@ namespace UnityEngine.Events
             });
         }
 
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            Calls.RemoveAll(c => c == call);
-        }
-
-        /// <summary>
-        /// Persistent calls run first, as in Unity; a destroyed target is skipped.
-        /// </summary>
+        /// <summary>Persistent calls run first, as in Unity; a destroyed target is skipped.</summary>
         protected void InvokePersistent(params object[] args)
         {
             if (m_PersistentCalls == null)
@@ -151,11 +134,6 @@ namespace UnityEngine.Events
             Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         public void Invoke()
         {
             InvokePersistent();
@@ -172,11 +150,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)

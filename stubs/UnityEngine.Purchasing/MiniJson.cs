@@ -6,9 +6,7 @@ namespace UnityEngine.Purchasing
 {
     public static class MiniJson
     {
-        /// <summary>
-        /// Objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, numbers double; null for bad JSON.
-        /// </summary>
+        /// <summary>Objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, numbers double; null for bad JSON.</summary>
         public static object JsonDecode(string json)
         {
             if (string.IsNullOrEmpty(json))

@@ -3,9 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>
-    /// Keeps its colour and material; nothing is drawn, so the dirty calls and the mesh have nothing to rebuild.
-    /// </summary>
+    /// <summary>Keeps its colour and material; nothing is drawn, so the dirty calls and the mesh have nothing to rebuild.</summary>
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
@@ -120,9 +118,7 @@ namespace UnityEngine.UI
 
     public class LayoutRebuilder
     {
-        /// <summary>
-        /// Nothing is laid out here: sizes are what the code or the host set.
-        /// </summary>
+        /// <summary>Nothing is laid out here: sizes are what the code or the host set.</summary>
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
         }

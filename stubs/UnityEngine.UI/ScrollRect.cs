@@ -3,17 +3,11 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>
-    /// Normalized positions are read from and written to the content's place in the viewport. A drag moves the content
-    /// with the pointer; LateUpdate tracks the velocity while dragging, then glides, decelerating, and stops at the edges.
-    /// </summary>
+    /// <summary>A drag moves the content with the pointer; then LateUpdate glides on, decelerating, and stops at the edges.</summary>
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
         private Vector2 m_Velocity;
         private bool m_Dragging;
@@ -27,24 +21,6 @@ namespace UnityEngine.UI
             set { m_Content = value; }
         }
 
-        public RectTransform viewport
-        {
-            get { return m_Viewport; }
-            set { m_Viewport = value; }
-        }
-
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
-
         public Vector2 velocity
         {
             get { return m_Velocity; }
@@ -54,7 +30,6 @@ namespace UnityEngine.UI
         public float decelerationRate
         {
             get { return m_DecelerationRate; }
-            set { m_DecelerationRate = value; }
         }
 
         public float horizontalNormalizedPosition
@@ -88,9 +63,7 @@ namespace UnityEngine.UI
         {
             if (m_Dragging && IsActive())
             {
-                Vector2 position = m_ContentStart + (eventData.position - m_PointerStart);
-                Vector2 current = m_Content.anchoredPosition;
-                m_Content.anchoredPosition = new Vector2(m_Horizontal ? position.x : current.x, m_Vertical ? position.y : current.y);
+                m_Content.anchoredPosition = m_ContentStart + (eventData.position - m_PointerStart);
             }
         }
 
@@ -133,14 +106,7 @@ namespace UnityEngine.UI
             m_PrevPosition = position;
         }
 
-        private RectTransform ViewRect
-        {
-            get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
-        }
-
-        /// <summary>
-        /// Content and view edges along the axis, in the view's space; 0 when the content's low edge meets the view's.
-        /// </summary>
+        /// <summary>Content and view edges along the axis, in the view's space; 0 when the content's low edge meets the view's.</summary>
         private float GetNormalizedPosition(int axis)
         {
             float viewMin, viewSize, contentMin, contentSize;
@@ -163,7 +129,7 @@ namespace UnityEngine.UI
 
         private void Measure(int axis, out float viewMin, out float viewSize, out float contentMin, out float contentSize)
         {
-            RectTransform view = ViewRect;
+            RectTransform view = (RectTransform)transform;
             Rect viewRect = view.rect, contentRect = m_Content.rect;
             Vector3 offset = Vector3.Unscale(m_Content.position - view.position, view.lossyScale);
             viewMin = axis == 0 ? viewRect.xMin : viewRect.yMin;

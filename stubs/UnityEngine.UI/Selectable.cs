@@ -23,9 +23,7 @@ namespace UnityEngine.UI
             set { m_TargetGraphic = value; }
         }
 
-        /// <summary>
-        /// False when this or an enabled CanvasGroup above it is not interactable.
-        /// </summary>
+        /// <summary>False when this or an enabled CanvasGroup above it is not interactable.</summary>
         public virtual bool IsInteractable()
         {
             for (Transform t = transform; t != null; t = t.parent)
@@ -73,14 +71,10 @@ namespace UnityEngine.UI
 
         public ToggleGroup group
         {
-            get { return m_Group; }
             set { SetToggleGroup(value); }
         }
 
-        /// <summary>
-        /// A change raises onValueChanged; in a group, turning on turns the others off, and the last one on stays on
-        /// unless the group allows switching off.
-        /// </summary>
+        /// <summary>A change raises onValueChanged; in a group, turning on turns the others off, and the last one on stays on.</summary>
         public bool isOn
         {
             get { return m_IsOn; }
@@ -92,7 +86,7 @@ namespace UnityEngine.UI
                 }
                 m_IsOn = value;
                 if (m_Group != null && m_Group.IsActive() && IsActive()
-                    && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                    && (m_IsOn || !m_Group.AnyTogglesOn()))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);
@@ -109,19 +103,17 @@ namespace UnityEngine.UI
             }
         }
 
-        protected override void OnEnable()
+        private void OnEnable()
         {
-            base.OnEnable();
             SetToggleGroup(m_Group);
         }
 
-        protected override void OnDisable()
+        private void OnDisable()
         {
             if (m_Group != null)
             {
                 m_Group.UnregisterToggle(this);
             }
-            base.OnDisable();
         }
 
         private void SetToggleGroup(ToggleGroup newGroup)
@@ -149,14 +141,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
         private List<Toggle> m_Toggles;
-
-        public bool allowSwitchOff
-        {
-            get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
-        }
 
         private List<Toggle> Toggles
         {
@@ -221,7 +206,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit
         {
             get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
 
         public OnChangeEvent onValueChanged
@@ -230,17 +214,7 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public bool isFocused
-        {
-            get { return m_Focused; }
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            ActivateInputField();
-        }
-
-        public void ActivateInputField()
         {
             m_Focused = IsActive() && IsInteractable();
         }
@@ -278,12 +252,9 @@ namespace UnityEngine.UI
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; }
         }
 
-        /// <summary>
-        /// Clamped to the options; with none, or no change, nothing happens.
-        /// </summary>
+        /// <summary>Clamped to the options; with none, or no change, nothing happens.</summary>
         public int value
         {
             get { return m_Value; }
@@ -309,10 +280,6 @@ namespace UnityEngine.UI
         {
             [SerializeField] private string m_Text;
 
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 m_Text = text;
@@ -321,7 +288,6 @@ namespace UnityEngine.UI
             public string text
             {
                 get { return m_Text; }
-                set { m_Text = value; }
             }
         }
 
@@ -333,29 +299,15 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; }
-        }
 
         public float value
         {
             get { return m_Value; }
             set
             {
-                float newValue = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                float newValue = Mathf.Clamp01(value);
                 if (m_Value != newValue)
                 {
                     m_Value = newValue;
@@ -384,7 +336,6 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get { return m_Value; }
             set
             {
                 float newValue = Mathf.Clamp01(value);
@@ -405,7 +356,6 @@ namespace UnityEngine.UI
         public ScrollEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         [Serializable]

@@ -92,17 +92,14 @@ namespace UnityEngine
         public void SetTrigger(string name) => Set(StringToHash(name), AnimatorControllerParameterType.Trigger, true);
         public void SetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, true);
         public void ResetTrigger(string name) => Set(StringToHash(name), AnimatorControllerParameterType.Trigger, false);
-        public void ResetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, false);
         public void SetBool(string name, bool value) => Set(StringToHash(name), AnimatorControllerParameterType.Bool, value);
         public void SetBool(int id, bool value) => Set(id, AnimatorControllerParameterType.Bool, value);
         public void SetFloat(string name, float value) => Set(StringToHash(name), AnimatorControllerParameterType.Float, value);
         public void SetFloat(int id, float value) => Set(id, AnimatorControllerParameterType.Float, value);
         public void SetInteger(string name, int value) => Set(StringToHash(name), AnimatorControllerParameterType.Int, value);
-        public void SetInteger(int id, int value) => Set(id, AnimatorControllerParameterType.Int, value);
 
         /// <summary>Also reads a trigger (true while set).</summary>
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
 
         public void Update(float deltaTime)
         {

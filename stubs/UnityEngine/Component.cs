@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (engine core), written from their callers in src/.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -33,11 +32,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

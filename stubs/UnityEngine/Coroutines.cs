@@ -6,11 +6,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_Owner;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -98,7 +94,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -108,27 +104,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
-    /// <summary>Runs as a nested routine: waits a frame at a time while keepWaiting.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    /// <summary>Runs as a nested routine: waits a frame at a time until the time has passed.</summary>
+    public class WaitForSecondsRealtime : IEnumerator
     {
         private readonly float m_Seconds;
         private double m_Until = -1;
@@ -138,21 +119,24 @@ namespace UnityEngine
             m_Seconds = time;
         }
 
-        public override bool keepWaiting
+        public object Current => null;
+
+        public bool MoveNext()
         {
-            get
+            if (m_Until < 0)
             {
-                if (m_Until < 0)
-                {
-                    m_Until = Time.s_UnscaledTime + m_Seconds;
-                }
-                bool wait = Time.s_UnscaledTime < m_Until;
-                if (!wait)
-                {
-                    m_Until = -1;
-                }
-                return wait;
+                m_Until = Time.s_UnscaledTime + m_Seconds;
             }
+            bool wait = Time.s_UnscaledTime < m_Until;
+            if (!wait)
+            {
+                m_Until = -1;
+            }
+            return wait;
+        }
+
+        public void Reset()
+        {
         }
     }
 }

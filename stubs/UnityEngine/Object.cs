@@ -73,21 +73,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, false);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, true);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false);
-        }
-
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj)
         {

@@ -18,7 +18,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -26,23 +25,15 @@ namespace UnityEngine
     public static class Input
     {
         internal static bool s_Pressed;
-        internal static bool s_WasPressed;
-        internal static bool s_Down;
-        internal static bool s_Up;
         internal static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButton(int button) => button == 0 && s_Pressed;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
 
         internal static void BeginFrame()
         {
-            s_Down = s_Pressed && !s_WasPressed;
-            s_Up = !s_Pressed && s_WasPressed;
-            s_WasPressed = s_Pressed;
             s_KeysDown.Clear();
             s_KeysDown.UnionWith(s_PendingKeys);
             s_PendingKeys.Clear();
@@ -50,7 +41,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            s_Pressed = s_WasPressed = s_Down = s_Up = false;
+            s_Pressed = false;
             mousePosition = Vector3.zero;
             s_PendingKeys.Clear();
             s_KeysDown.Clear();
@@ -65,7 +56,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
 
         public static void OpenURL(string url)
         {
@@ -75,7 +66,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int vSyncCount { get; set; } = 1;
+        public static int vSyncCount { get; set; }
     }
 
     public struct LayerMask

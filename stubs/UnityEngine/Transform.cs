@@ -13,11 +13,7 @@ namespace UnityEngine
         [SerializeField]
         private Vector3 m_LocalScale = Vector3.one;
 
-        public Transform parent
-        {
-            get { return m_Parent; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => m_Parent;
 
         public Vector3 localPosition
         {
@@ -27,7 +23,6 @@ namespace UnityEngine
 
         public Vector3 localScale
         {
-            get { return m_LocalScale; }
             set { m_LocalScale = value; }
         }
 

@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
             GameObject root = original as GameObject ?? (original as Component)?.m_GameObject;
             if (root == null)
             {
-                Object copy = original is Material material ? new Material(material) : (Object)Activator.CreateInstance(original.GetType(), true);
+                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
                 CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
                 copy.name = original.name + "(Clone)";
                 (copy as ScriptableObject)?.Wake();

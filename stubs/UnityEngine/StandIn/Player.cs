@@ -58,7 +58,6 @@ namespace UnityEngine.StandIn
             Engine.s_DestroyQueue.Clear();
             Engine.s_AtEndOfFrame = false;
             AudioSource.s_Sources.Clear();
-            Shader.s_Globals.Clear();
             Resources.s_Registered.Clear();
             Resources.s_Cache.Clear();
             Time.timeScale = 1;
