@@ -157,15 +157,12 @@ namespace DorreMex.Example
             ads.m_VideoInterstitialMaxCount = 10;
             ads.m_VideoInterstitialEvery = 2;
             ads.m_EnableRewardedAds = true;
-            ads.m_TestDevices = new List<string>();
-            ads.m_NoAdsElements = new List<GameObject>();
             Set(app.GetComponent<IronSourcePlatform>(), "m_IronSourceAndroidAppKey", "example-android-key");
             Set(app.GetComponent<IronSourcePlatform>(), "m_IronSourceiOSAppKey", "example-ios-key");
             Set(app.GetComponent<TenjinManager>(), "m_APIKey", "example-tenjin-key");
             app.GetComponent<AchievementManager>().m_AllAchievements = new List<AchievementData> { Resources.Load<AchievementData>("AchievementData/ReachLevel10") };
             app.GetComponent<GameIAPManager>().m_ProductIDs = new List<string> { "removeads", "char_husky" };
             GiftManager gifts = app.GetComponent<GiftManager>();
-            gifts.m_Gifts = new List<GiftData>();
             for (int i = 1; i <= 3; i++)
             {
                 gifts.m_Gifts.Add(Resources.Load<GiftData>("GiftData/Gift" + i));
@@ -250,7 +247,6 @@ namespace DorreMex.Example
             shopBehaviour.m_ShopScroll = content.GetComponent<ShopScrollBehaviour>();
             shopBehaviour.m_ShopTilesTransform = Ui("ShopTiles", content).transform;
             shopBehaviour.m_AchievementTilesTransform = Ui("AchievementTiles", content).transform;
-            shopBehaviour.m_CharacterList = new List<CharacterData>();
             foreach (string name in c_Characters)
             {
                 shopBehaviour.m_CharacterList.Add(CharacterData.GetCharacterData(name));

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 using UnityEngine.StandIn;
 
@@ -156,6 +155,7 @@ namespace UnityEngine
             asset.name = Path.GetFileName(path);
             s_Cache[path] = asset;
             JsonData.ReadInto(root, asset, path);
+            Cloner.FillSerializedFields(asset, 0);
             asset.Wake();
             return asset;
         }
@@ -260,8 +260,7 @@ namespace UnityEngine
                 list.CopyTo(array, 0);
                 return array;
             }
-            object result = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
-                ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
+            object result = Cloner.NewInstance(t);
             if (result is Color && !e.TryGetProperty("a", out _))
             {
                 result = new Color(0, 0, 0, 1);

@@ -72,6 +72,7 @@ namespace UnityEngine
                 return type.IsInstanceOfType(m_Transform) ? m_Transform : m_Transform.ReplaceWith((Transform)Activator.CreateInstance(type, true));
             }
             Component component = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedFields(component, 0);
             Attach(component);
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (behaviour != null)

@@ -111,6 +111,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedFields(so, 0);
             so.Wake();
             return so;
         }

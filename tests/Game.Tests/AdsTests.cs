@@ -24,7 +24,6 @@ namespace Game.Tests
             owner.SetActive(false);
             owner.AddComponent<IronSourcePlatform>();
             AdManager ads = owner.AddComponent<AdManager>();
-            ads.m_NoAdsElements = new List<GameObject>();
             setup(ads);
             owner.SetActive(true);
             Player.Frame(0.02f);

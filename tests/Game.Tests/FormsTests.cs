@@ -117,7 +117,6 @@ namespace Game.Tests
             Validator("Size", null);
             FormCheckValidation check = Scene.Add<FormCheckValidation>("Send");
             check.m_FormRoot = m_Form;
-            check.m_NOKEvent = new FormCheckValidation.ErrorCallback();
             string error = null;
             check.m_NOKEvent.AddListener(e => error = e);
             Player.Frame(0.1f);

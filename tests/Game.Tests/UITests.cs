@@ -1,7 +1,6 @@
 using DorreMex.Framework.Extensions;
 using DorreMex.Framework.GUITools;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -29,7 +28,6 @@ namespace Game.Tests
 
             var check = new GameObject("Send").AddComponent<FormCheckValidation>();
             check.m_FormRoot = form.transform;
-            check.m_NOKEvent = new FormCheckValidation.ErrorCallback();
             string error = null;
             check.m_NOKEvent.AddListener(e => error = e);
             var button = check.GetComponent<Button>();
@@ -79,7 +77,6 @@ namespace Game.Tests
             tab.transform.SetParent(group.transform);
             var toggle = tab.AddComponent<CustomToggle>();
             toggle.TargetObject = new GameObject("Page");
-            toggle.onClickEvent = new UnityEvent();
             toggle.isOn = on;
             toggle.group = group;
             tab.SetActive(true);

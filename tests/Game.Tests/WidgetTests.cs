@@ -55,7 +55,6 @@ namespace Game.Tests
             return Scene.Add<ExtendedToggle>("Tab", group.transform, t =>
             {
                 t.isOn = on;
-                t.onClickEvent = new UnityEvent();
                 t.m_TargetGraphics.Add(t.gameObject.AddComponent<Image>());
                 t.m_FadeDuration = 1;
                 t.m_ColorTransition = true;

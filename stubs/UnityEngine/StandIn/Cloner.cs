@@ -161,11 +161,53 @@ namespace UnityEngine.StandIn
             {
                 return null;
             }
-            Type type = value.GetType();
-            object result = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
-                ? RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
+            object result = NewInstance(value.GetType());
             CopyFields(value, result, map, depth);
             return result;
+        }
+
+        internal static object NewInstance(Type type)
+        {
+            return type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                ? RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
+        }
+
+        /// <summary>What Unity's serializer gives a new object: "" for a null string, an empty list or array, a new instance of a null [Serializable] class.</summary>
+        internal static void FillSerializedFields(object target, int depth)
+        {
+            if (depth > 10)
+            {
+                return;
+            }
+            foreach (FieldInfo field in SerializedFields(target.GetType()))
+            {
+                Type type = field.FieldType;
+                object value = field.GetValue(target);
+                if (value == null && !typeof(Object).IsAssignableFrom(type))
+                {
+                    value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : NewInstance(type);
+                    field.SetValue(target, value);
+                }
+                if (value is IList list)
+                {
+                    foreach (object item in list)
+                    {
+                        FillNested(item, depth);
+                    }
+                }
+                else
+                {
+                    FillNested(value, depth);
+                }
+            }
+        }
+
+        private static void FillNested(object value, int depth)
+        {
+            if (value != null && !(value is string) && !(value is Object) && !value.GetType().IsValueType)
+            {
+                FillSerializedFields(value, depth + 1);
+            }
         }
     }
 }
