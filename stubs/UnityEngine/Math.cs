@@ -34,8 +34,7 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override bool Equals(object other) => other is Vector2 v && x == v.x && y == v.y;
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")";
+        public override int GetHashCode() => HashCode.Combine(x, y);
     }
 
     [Serializable]
@@ -68,8 +67,7 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object other) => other is Vector3 v && x == v.x && y == v.y && z == v.z;
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-        public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
     }
 
     [Serializable]
@@ -135,8 +133,7 @@ namespace UnityEngine
         public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
         public static bool operator !=(Color a, Color b) => !(a == b);
         public override bool Equals(object other) => other is Color c && this == c;
-        public override int GetHashCode() => r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ a.GetHashCode();
-        public override string ToString() => "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
     }
 
     [Serializable]

@@ -34,6 +34,9 @@ namespace Game.Tests
             permutation.Sort();
             Assert.Equal(new List<int> { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, permutation);
             Assert.Equal(2, new List<int> { 4, 5 }.GetRandomNonDuplicates(5, rng).Count);
+
+            rng.SetCurrent(247665088);
+            Assert.True(rng.Value < 1);
         }
 
         [Fact]

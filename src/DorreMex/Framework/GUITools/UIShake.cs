@@ -41,14 +41,5 @@ namespace DorreMex.Framework.GUITools
             }
             ((RectTransform)transform).anchoredPosition = m_Rest + offset;
         }
-
-        private void OnDisable()
-        {
-            if (m_TimeLeft > 0)
-            {
-                m_TimeLeft = 0;
-                ((RectTransform)transform).anchoredPosition = m_Rest;
-            }
-        }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace DorreMex.Framework.Math
 {
     /// <summary>
-    /// Park–Miller (Lehmer) generator: state = state × 48271 mod (2^31 − 1). The whole state is one number,
+    /// Park-Miller (Lehmer) generator: state = state * 48271 mod (2^31 - 1). The whole state is one number,
     /// so Current/SetCurrent replay a sequence exactly.
     /// </summary>
     public class LehmerRandom
@@ -38,7 +38,7 @@ namespace DorreMex.Framework.Math
         /// </summary>
         public float Value
         {
-            get { return (float)((Next() - 1) / (double)(c_Modulus - 1)); }
+            get { return System.Math.Min((float)((Next() - 1) / (double)(c_Modulus - 1)), 0.99999994f); }
         }
 
         public void SetSeed(uint seed)

@@ -25,7 +25,10 @@ namespace DorreMex.Framework.NativeTools
         private bool m_Restoring;
         private int m_RestoredCount;
 
-        public bool IsInitialized => m_Controller != null;
+        public bool IsInitialized
+        {
+            get { return m_Controller != null; }
+        }
 
         public virtual void Awake()
         {

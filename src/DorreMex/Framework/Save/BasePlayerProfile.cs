@@ -109,19 +109,65 @@ namespace DorreMex.Framework.Save
             m_AdsRemoved.Save();
         }
 
-        public int BannersSeenLifetime => m_BannersSeen.GetValue();
-        public int InterstitialsSeenLifetime => m_InterstitialsSeen.GetValue();
-        public int RewardedVideosSeenLifetime => m_RewardedVideosSeen.GetValue();
-        public int BannersClickedLifetime => m_BannersClicked.GetValue();
-        public int InterstitialsClickedLifetime => m_InterstitialsClicked.GetValue();
-        public int RewardedVideosClickedLifetime => m_RewardedVideosClicked.GetValue();
+        public int BannersSeenLifetime
+        {
+            get { return m_BannersSeen.GetValue(); }
+        }
 
-        public void SeenBanner() => Increment(m_BannersSeen);
-        public void SeenInterstitial() => Increment(m_InterstitialsSeen);
-        public void SeenRewardedVideo() => Increment(m_RewardedVideosSeen);
-        public void ClickedBanner() => Increment(m_BannersClicked);
-        public void ClickedInterstitial() => Increment(m_InterstitialsClicked);
-        public void ClickedRewardedVideo() => Increment(m_RewardedVideosClicked);
+        public int InterstitialsSeenLifetime
+        {
+            get { return m_InterstitialsSeen.GetValue(); }
+        }
+
+        public int RewardedVideosSeenLifetime
+        {
+            get { return m_RewardedVideosSeen.GetValue(); }
+        }
+
+        public int BannersClickedLifetime
+        {
+            get { return m_BannersClicked.GetValue(); }
+        }
+
+        public int InterstitialsClickedLifetime
+        {
+            get { return m_InterstitialsClicked.GetValue(); }
+        }
+
+        public int RewardedVideosClickedLifetime
+        {
+            get { return m_RewardedVideosClicked.GetValue(); }
+        }
+
+        public void SeenBanner()
+        {
+            Increment(m_BannersSeen);
+        }
+
+        public void SeenInterstitial()
+        {
+            Increment(m_InterstitialsSeen);
+        }
+
+        public void SeenRewardedVideo()
+        {
+            Increment(m_RewardedVideosSeen);
+        }
+
+        public void ClickedBanner()
+        {
+            Increment(m_BannersClicked);
+        }
+
+        public void ClickedInterstitial()
+        {
+            Increment(m_InterstitialsClicked);
+        }
+
+        public void ClickedRewardedVideo()
+        {
+            Increment(m_RewardedVideosClicked);
+        }
         #endregion
 
         private static void Increment(IntPlayerPrefsField field)
