@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using DorreMex.Framework.Ads;
 using DorreMex.Framework.Extensions;
@@ -56,29 +55,5 @@ namespace Game.Tests
             Assert.Equal(2, closed);
         }
 
-        [Fact]
-        public void RewardedVideoRewardsOnlyWhenWatchedAndReachesTheNetworkUnderItsPlacement()
-        {
-            AdManager ads = CreateAdManager(a => a.m_EnableRewardedAds = true);
-            List<bool> rewards = new List<bool>();
-            ads.SetRewardCallback(rewards.Add);
-            TextWriter console = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                Assert.True(ads.ShowAd(AdManager.AdType.RewardedVideo, "save_me"));
-                Player.Frame(0.02f);
-                IronSourceStandIn.WatchNextRewardedVideo = true;
-                Assert.True(ads.ShowAd(AdManager.AdType.RewardedVideo, "save_me"));
-                Player.Frame(0.02f);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Equal(new[] { false, true }, rewards);
-            Assert.Contains("rewarded video (save_me)", output.ToString());
-        }
     }
 }

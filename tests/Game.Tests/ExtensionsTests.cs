@@ -24,22 +24,16 @@ namespace Game.Tests
         [Fact]
         public void ExtensionsFormatNumbersTimesAndMoneyForDisplay()
         {
-            Assert.Equal("21st", 21.ToOrdinalString());
+            Assert.Equal("2nd 3rd 4th 11th 12th 13th 21st 101st 111th 112th", string.Join(" ", Array.ConvertAll(
+                new[] { 2, 3, 4, 11, 12, 13, 21, 101, 111, 112 }, n => n.ToOrdinalString())));
             Assert.Equal("01:02:05", 3725.ToCountdownString(true));
+            Assert.Equal("62:05", 3725.ToCountdownString(false));
             Assert.Equal(86400, new DateTime(1970, 1, 2).ToTimestamp());
             Assert.Equal("1,234.56 €", 1234.56.ToMoneyString("€", 2, NumberExtensions.CurrencySymbolPosition.SpaceAfter));
             Assert.Equal("$5", 5.ToMoneyString());
             int[] cells = new int[3];
             cells.Populate(7);
             Assert.Equal(new[] { 7, 7, 7 }, cells);
-        }
-
-        [Fact]
-        public void OrdinalsUseThForTheTeensOfEveryHundredAndCountdownsWithoutHoursKeepAllMinutes()
-        {
-            Assert.Equal("2nd 3rd 4th 11th 12th 13th 101st 111th 112th", string.Join(" ", Array.ConvertAll(
-                new[] { 2, 3, 4, 11, 12, 13, 101, 111, 112 }, n => n.ToOrdinalString())));
-            Assert.Equal("62:05", 3725.ToCountdownString(false));
         }
 
         [Fact]

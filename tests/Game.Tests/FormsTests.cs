@@ -1,4 +1,4 @@
-// F2 (forms); FormCheckValidation's plain gating is in UITests.
+// F2 (forms); the validators and FormCheckValidation are in UITests.
 using System;
 using System.Collections.Generic;
 using DorreMex.Framework.GUITools;
@@ -99,47 +99,6 @@ namespace Game.Tests
             Scene.Click(field);
             Assert.Equal("", field.Value);
             Assert.Equal("42.5", field.text);
-        }
-
-        [Fact]
-        public void CheckmarkFollowsValidityOnEnableAndTheFormListsEveryErrorButSubAndInactiveOnes()
-        {
-            Sprite ok = new Sprite(), nok = new Sprite();
-            DropdownFormValidator colour = Validator("Colour", v =>
-            {
-                v.m_ValidationCallback = FormValidator.ValidationCallback.Checkmark;
-                v.m_ValidationGraphic = Scene.Add<Image>("Check", v.transform);
-                v.m_ValidationOKSprite = ok;
-                v.m_ValidationNOKSprite = nok;
-            });
-            Validator("Sub", v => v.m_IsSubValidator = true);
-            Validator("Hidden", null).gameObject.SetActive(false);
-            Validator("Size", null);
-            FormCheckValidation check = Scene.Add<FormCheckValidation>("Send");
-            check.m_FormRoot = m_Form;
-            check.m_NOKEvent = new FormCheckValidation.ErrorCallback();
-            string error = null;
-            check.m_NOKEvent.AddListener(e => error = e);
-            Player.Frame(0.1f);
-            Assert.Same(nok, colour.m_ValidationGraphic.sprite);
-
-            Scene.Click(check.GetComponent<Button>());
-            Assert.Equal("Colour\nSize\n", error);
-
-            colour.GetComponent<Dropdown>().value = 1;
-            colour.enabled = false;
-            colour.enabled = true;
-            Assert.Same(ok, colour.m_ValidationGraphic.sprite);
-        }
-
-        private DropdownFormValidator Validator(string name, Action<DropdownFormValidator> setup)
-        {
-            return Scene.Add<DropdownFormValidator>(name, m_Form, v =>
-            {
-                v.m_ErrorMessage = name;
-                v.GetComponent<Dropdown>().options.AddRange(new[] { new Dropdown.OptionData("-"), new Dropdown.OptionData(name) });
-                setup?.Invoke(v);
-            });
         }
     }
 }

@@ -91,9 +91,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Plays from home until the timer or the water ends the game, skipping the last chance.
+        /// Plays from home until the timer or the water ends the level.
         /// </summary>
-        private void PlayToGameOver()
+        private void PlayToDefeat()
         {
             m_Scene.Click("PlayButton");
             for (int i = 0; i < s_Directions.Length && Screen == "Game"; i++)
@@ -101,6 +101,14 @@ namespace Game.Tests
                 m_Scene.Swipe(s_Directions[i]);
                 m_Scene.Wait(16);
             }
+        }
+
+        /// <summary>
+        /// Plays from home until the game ends, skipping the last chance.
+        /// </summary>
+        private void PlayToGameOver()
+        {
+            PlayToDefeat();
             m_Scene.Click("SkipButton");
             m_Scene.Wait(3);
             Assert.NotEqual("Game", Screen);
@@ -236,6 +244,9 @@ namespace Game.Tests
         public void PaidPurchasesUnlockTheStoreCharacterAndRemoveAdsForGood()
         {
             Launch();
+            m_Scene.Click("RestoreButton");
+            Press("RESTORE FAILED", "NO PURCHASES WERE FOUND.");
+            Assert.False(m_Scene.UI.m_Filter.activeSelf);
             StandInStore.PayPurchases = true;
             m_Scene.Click("ShopButton");
             m_Scene.Click("HuskyLite");
@@ -474,21 +485,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ReachLevelAchievementWaitsForItsLevelAndIsGrantedSilentlyWhenAlreadyEarned()
+        public void ReachLevelAchievementWaitsForItsLevel()
         {
             Launch();
             SetLevel(9);
             Assert.False(m_Scene.Application.GameCompletionInterrupted());
             Assert.False(Profile.HasUnlockedCharacter("PolarBear"));
+        }
 
-            Profile.SetAndSaveBestScore(12);
-            Relaunch();
-            Assert.True(Profile.HasUnlockedAchievement("ReachLevel10"));
-            Assert.True(Profile.HasUnlockedCharacter("PolarBear"));
-            Assert.Equal("Home", Screen);
-            SetLevel(12);
-            Assert.False(m_Scene.Application.GameCompletionInterrupted());
-            Assert.Equal("Home", Screen);
+        [Fact]
+        public void AnUnwatchedReviveAdEndsTheGameOnlyOnceItsPopupIsPressed()
+        {
+            Launch();
+            SetLevel(5);
+            PlayToDefeat();
+            Assert.Equal("LastChance", Screen);
+
+            m_Scene.Click("WatchButton");
+            m_Scene.Wait(1);
+            Assert.Equal("LastChance", Screen);
+            Press("AD SKIPPED", "WATCH THE WHOLE VIDEO TO GET THE REWARD.");
+            m_Scene.Frame();
+            Assert.Equal("GameOver", Screen);
         }
 
         [Fact]

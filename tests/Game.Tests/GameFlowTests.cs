@@ -197,7 +197,7 @@ namespace Game.Tests
             }
 
             Assert.Equal(1, Profile.Sessions);
-            Assert.Contains("10", m_Scene.UI.m_BestLevelText.GetComponent<Text>().text);
+            Assert.Equal("BEST: LEVEL 10", m_Scene.UI.m_BestLevelText.GetComponent<Text>().text);
             Assert.True(Profile.HasUnlockedCharacter("PolarBear"));
             Assert.Equal("Home", Screen);
             DifficultyLevel first = m_Scene.Application.m_DifficultySettings.GetDifficulty(0);

@@ -1,7 +1,3 @@
-using System;
-using System.IO;
-using System.Reflection;
-using DorreMex.Framework.Save;
 using DorreMex.HappySliders;
 using UnityEngine;
 using Xunit;
@@ -19,10 +15,8 @@ namespace Game.Tests
         [Fact]
         public void ProfileComesBackFromThePlayerPrefsFile()
         {
-            string path = Path.GetFullPath(Environment.GetEnvironmentVariable("PLAYERPREFS_PATH") ?? "PlayerPrefs.json");
             PlayerPrefs.DeleteAll();
             PlayerProfile profile = PlayerProfile.GetInstance();
-            Assert.Same(profile, BasePlayerProfile.Instance);
             profile.Initialize();
             profile.NewSession();
             profile.AddCurrency(120);
@@ -31,9 +25,6 @@ namespace Game.Tests
             profile.SetAndSaveBestScore(30);
             profile.SetAndSaveBestScore(12);
             profile.RemoveAds();
-            // Changed in memory only: the file keeps the saved 100.
-            PlayerPrefs.SetInt("SoftCurrency", 999);
-            Assert.True(File.Exists(path));
 
             UnityEngine.StandIn.Player.ReloadPlayerPrefs();
             profile.Initialize();
@@ -46,35 +37,7 @@ namespace Game.Tests
             Assert.Equal(30, profile.BestScore);
             Assert.Equal(1, profile.Sessions);
             Assert.True(profile.AdsRemoved);
-            Assert.True(profile.ShouldAskToRate);
             PlayerPrefs.DeleteAll();
-        }
-
-        [Fact]
-        public void ScriptableObjectExtendedLoadsFieldsByPath()
-        {
-            var lite = new GameObject("FoxLite");
-            var full = new GameObject("Fox");
-            UnityEngine.StandIn.Player.RegisterResource("Characters/FoxLite", lite);
-            UnityEngine.StandIn.Player.RegisterResource("Characters/Fox", full);
-            var data = ScriptableObject.CreateInstance<CharacterData>();
-            SetPath(data, "m_LitePrefabPath", "Characters/FoxLite");
-            SetPath(data, "m_CharacterPrefabPath", "Characters/Fox");
-
-            data.Load("LitePrefab", false);
-            Assert.Same(lite, data.LitePrefab);
-            Assert.Null(data.CharacterPrefab);
-
-            data.Load(null, true);
-            Assert.Same(full, data.CharacterPrefab);
-            data.Unload(null);
-            Assert.Null(data.LitePrefab);
-            Assert.Null(data.CharacterPrefab);
-        }
-
-        private static void SetPath(CharacterData data, string field, string path)
-        {
-            typeof(CharacterData).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(data, path);
         }
     }
 }

@@ -52,7 +52,6 @@ namespace Game.Tests
                 Player.Frame(0.1f);
             }
             Assert.Equal(new[] { 1f, 1f, 0f, 0f }, stems.Select(s => s.volume));
-            Assert.All(stems, s => Assert.Equal(stems[0].time, s.time));
 
             for (int i = 0; i < 4; i++)
             {

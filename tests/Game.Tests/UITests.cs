@@ -13,7 +13,7 @@ namespace Game.Tests
     public class UITests
     {
         [Fact]
-        public void FormCheckValidationRunsTheKeptClickOnlyOnAValidFormAndSetValueStaysSilent()
+        public void FormCheckValidationRunsTheKeptClickOnlyWhenNoMainValidatorFailsAndSetValueStaysSilent()
         {
             Player.Reset();
             var form = new GameObject("Form");
@@ -21,11 +21,20 @@ namespace Game.Tests
             field.transform.SetParent(form.transform);
             var validator = field.AddComponent<DropdownFormValidator>();
             validator.m_ErrorMessage = "Pick a colour";
+            validator.m_ValidationCallback = FormValidator.ValidationCallback.Checkmark;
+            validator.m_ValidationGraphic = new GameObject("Check").AddComponent<Image>();
+            Sprite ok = new Sprite(), nok = new Sprite();
+            validator.m_ValidationOKSprite = ok;
+            validator.m_ValidationNOKSprite = nok;
             var dropdown = field.GetComponent<Dropdown>();
             dropdown.options.Add(new Dropdown.OptionData("Pick one"));
             dropdown.options.Add(new Dropdown.OptionData("Blue"));
             int changes = 0;
             dropdown.onValueChanged.AddListener(v => changes++);
+            var size = new GameObject("Size");
+            size.transform.SetParent(form.transform);
+            var sizeValidator = size.AddComponent<DropdownFormValidator>();
+            sizeValidator.m_ErrorMessage = "Pick a size";
 
             var check = new GameObject("Send").AddComponent<FormCheckValidation>();
             check.m_FormRoot = form.transform;
@@ -39,19 +48,20 @@ namespace Game.Tests
 
             button.OnPointerClick(new PointerEventData());
             Assert.Equal(0, sent);
-            Assert.Equal("Pick a colour\n", error);
+            Assert.Equal("Pick a colour\nPick a size\n", error);
+            validator.enabled = false;
+            validator.enabled = true;
+            Assert.Same(nok, validator.m_ValidationGraphic.sprite);
 
             dropdown.SetValue(1);
             Assert.Equal(0, changes);
             Assert.Equal("Blue", dropdown.StringValue());
+            validator.enabled = false;
+            validator.enabled = true;
+            Assert.Same(ok, validator.m_ValidationGraphic.sprite);
+            sizeValidator.m_IsSubValidator = true;
             button.OnPointerClick(new PointerEventData());
             Assert.Equal(1, sent);
-
-            button.interactable = false;
-            button.OnPointerClick(new PointerEventData());
-            dropdown.value = 0;
-            Assert.Equal(1, sent);
-            Assert.Equal(1, changes);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.Timeline;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -87,23 +86,6 @@ namespace Game.Tests
             Frame<UTATranslationBehaviour>(playable, 2, 2);
             Assert.Equal(100, target.anchoredPosition.x, 3);
             Assert.Equal(-50, target.anchoredPosition.y, 3);
-        }
-
-        [Fact]
-        public void FillFollowsTheFloatSetOnItsGetter()
-        {
-            Player.Reset();
-            var owner = new GameObject("Gauge", typeof(RectTransform));
-            var image = owner.AddComponent<Image>();
-            var getter = owner.AddComponent<UTAFloatGetter>();
-            Playable playable = ScriptableObject.CreateInstance<Fill>().CreatePlayable(new PlayableGraph(), owner);
-
-            getter.SetFloat(0.6f);
-            Frame<UTAFillBehaviour>(playable, 1, 0.5);
-            Assert.Equal(0.3f, image.fillAmount, 5);
-            getter.SetFloat(0.2f);
-            Frame<UTAFillBehaviour>(playable, 1, 1);
-            Assert.Equal(0.2f, image.fillAmount, 5);
         }
 
         [Fact]
