@@ -58,11 +58,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object obj)
-        {
-            return obj != null;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Clone(original, null, true);
