@@ -38,8 +38,9 @@ UIFlowScreen screenToShow,
 UIFlowScreen.Transition screenToShowTransition,
 bool insertInHistory)
 {if(!screenToShow.gameObject.activeInHierarchy||
-!screenToHide.gameObject.activeInHierarchy)
+(screenToHide!=null&&!screenToHide.gameObject.activeInHierarchy))
 {Debug.LogWarning("The screen to show or hide is disabled, behaviour will be undetermined");}
+if(screenToHide!=null)
 screenToHide.ApplyTransition(screenToHideTransition);
 screenToShow.ApplyTransition(screenToShowTransition);
 // The shown screen is moved to the last sibling so it draws on top of the hidden one.
@@ -49,7 +50,7 @@ else
 {AddScreenToHistory(null);}
 SetCurrentScreen(screenToShow);}
 /// <summary>
-/// Hides whatever is current, which is null before any screen has been set.
+/// Hides whatever is current; before any screen has been set there is none, and only the new one shows.
 /// </summary>
 public void ChangeScreen(UIFlowScreen screenToShow,bool insertInHistory)
 {ChangeScreen(m_CurrentScreen,UIFlowScreen.Transition.Hide,screenToShow,UIFlowScreen.Transition.Show,insertInHistory);}

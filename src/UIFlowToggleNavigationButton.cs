@@ -12,6 +12,9 @@ public Color m_TintOn=Color.white;public Color m_TintOff=Color.white;public Spri
 protected override void Awake()
 {base.Awake();if(m_ScreenToShow!=null)
 m_ScreenToShow.AddListener(this);}
+protected override void OnDestroy()
+{base.OnDestroy();if(m_ScreenToShow!=null)
+m_ScreenToShow.RemoveListener(this);}
 public void OnScreenShown(UIFlowScreen screen)
 {m_IsOn=true;}
 public void OnScreenHidden(UIFlowScreen screen)

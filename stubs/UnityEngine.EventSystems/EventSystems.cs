@@ -15,6 +15,10 @@ namespace UnityEngine.EventSystems
         {
         }
 
+        protected virtual void OnDestroy()
+        {
+        }
+
         public virtual bool IsActive()
         {
             return isActiveAndEnabled;

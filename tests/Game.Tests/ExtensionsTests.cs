@@ -29,6 +29,18 @@ namespace Game.Tests
             Assert.Equal("01:02:05", 3725.ToCountdownString(true));
             Assert.Equal("62:05", 3725.ToCountdownString(false));
             Assert.Equal(86400, new DateTime(1970, 1, 2).ToTimestamp());
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - DateTime.Now.ToTimestamp(), 0, 1);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
             Assert.Equal("1,234.56 €", 1234.56.ToMoneyString("€", 2, NumberExtensions.CurrencySymbolPosition.SpaceAfter));
             Assert.Equal("$5", 5.ToMoneyString());
             int[] cells = new int[3];
@@ -149,12 +161,14 @@ namespace Game.Tests
                 m_Volume = 0.5f,
                 m_PitchMethod = ExtendedAudioClip.PitchMethod.Ascending,
                 m_BasePitch = 1,
+                m_MaxPitch = 2,
                 m_StepPitch = 0.5f
             };
-            sound.ResetPitch();
-            sound.PlaySound();
             sound.PlaySound();
             List<AudioSource> sources = manager.GetAudioSources(SoundManager.AudioType.FX);
+            Assert.Equal(1.5f, sources[1].pitch);
+            sound.PlaySound();
+            sound.PlaySound();
             Assert.Equal(2, sources.Count);
             Assert.Equal(2, sources[1].pitch);
             Assert.Equal(0.5f, sources[1].volume);

@@ -105,6 +105,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFirstScreenChangeShowsTheScreenWithNoneToHide()
+        {
+            UIFlowScreen first = Screen("First");
+            m_Flow.ChangeScreen(first, true);
+            Assert.Same(first, m_Flow.GetCurrentScreen());
+            Assert.True(first.GetComponent<Animator>().GetBool("Show"));
+        }
+
+        [Fact]
         public void BackWalksDownTheRecordedHistorySkippingUnrecordedScreensUntilItRunsOut()
         {
             UIFlowScreen a = Screen("A", true), b = Screen("B"), c = Screen("C"), popup = Screen("Popup");

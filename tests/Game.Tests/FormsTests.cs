@@ -99,6 +99,7 @@ namespace Game.Tests
             Scene.Click(field);
             Assert.Equal("", field.Value);
             Assert.Equal("42.5", field.text);
+            Assert.Equal(0, field.GetFloatValue(null));
         }
     }
 }

@@ -289,6 +289,10 @@ namespace Game.Tests
             Assert.Equal(coins + 40, Profile.SoftCurrency);
             Assert.Equal("x" + (coins + 40), Text("CoinCount"));
             Assert.Contains("rewarded video (currency) watched", Output);
+
+            IronSourceStandIn.Reset();
+            m_Scene.Click("FreeCoinsButton");
+            Press("AD ERROR", "THE AD COULD NOT BE SHOWN. CHECK YOUR INTERNET CONNECTION AND TRY AGAIN LATER.");
         }
 
         [Fact]
@@ -375,6 +379,11 @@ namespace Game.Tests
                 GachaScreenBehaviour.Instance.Retry();
                 Assert.Equal("Seal", GachaScreenBehaviour.LastUnlockedCharacterName);
             }
+            Profile.BuyCharacter("Seal");
+            Profile.AddCurrency(200);
+            int coins = Profile.SoftCurrency;
+            GachaScreenBehaviour.Instance.Retry();
+            Assert.Equal(coins, Profile.SoftCurrency);
         }
 
         [Fact]
@@ -533,6 +542,10 @@ namespace Game.Tests
             Assert.Equal("x128", Text("CoinCount"));
             Profile.SpendCurrency(28);
             Assert.Equal("x100", Text("CoinCount"));
+
+            Profile.AddCurrency(52, true, Vector3.zero);
+            m_Scene.Frame();
+            Assert.Equal(52, header.GetComponentsInChildren<CurrencyTrailItem>().Sum(i => i.CoinValue));
         }
         #endregion
     }

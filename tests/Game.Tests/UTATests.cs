@@ -47,6 +47,7 @@ namespace Game.Tests
             clip.duration = 3;
             track.CreateTrackMixer(new PlayableGraph(), owner, 1);
             Assert.Equal(0.2, clip.duration);
+            ((UTAEvent)track.CreateClip<UTAEvent>().asset).OnDestroy();
         }
 
         [Fact]

@@ -232,6 +232,16 @@ namespace Game.Tests
             Assert.False(first.gameObject.activeSelf);
             Assert.Equal("+2", second.text);
             Assert.True(second.gameObject.activeSelf);
+
+            Frames(2, 0.5f);
+            Scene.Set(spawner, "m_AllowStack", true);
+            spawner.Pop("+3");
+            spawner.Pop("+4");
+            spawner.Pop("+5");
+            Assert.Equal("+4", second.text);
+            Frames(2, 0.5f);
+            Assert.Equal("+5", first.text);
+            Assert.True(first.gameObject.activeSelf);
         }
 
         private sealed class Bank : MiniMoneyzSpawner

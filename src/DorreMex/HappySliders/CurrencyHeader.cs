@@ -66,8 +66,8 @@ namespace DorreMex.HappySliders
 		public void SetCurrencyCount(int count, bool forceUpdateLayout = false)
 		{
 			// The layout is rebuilt only when the number of digits changes, as in 99 to 100, or
-			// when forced.
-			bool triggerRebuild = forceUpdateLayout || m_Value.ToString().Length != count.ToString().Length;
+			// when forced; an inactive header is rebuilt by OnEnable instead.
+			bool triggerRebuild = gameObject.activeInHierarchy && (forceUpdateLayout || m_Value.ToString().Length != count.ToString().Length);
 
 			m_Value = count;
 			string txt = "x" + count;
@@ -104,15 +104,15 @@ namespace DorreMex.HappySliders
 				// Maps 10..150 coins onto 10..50 trail items. A value above 150 would map past 50
 				// unless Remap clamps.
 				int trailItemCount = (int)amount.Remap(c_MaxCoinForTrail, 150, c_MaxCoinForTrail, c_CoinPerSecond);
-				// Each item takes the floor of its running share. For 25 coins, with about 12
-				// items at a step of about 2.08, the values add up to exactly 25, because the last
-				// share is step*count = amount.
+				// Each item takes the floor of its running share. For 25 coins, with 14 items at a
+				// step of about 1.79, the values add up to exactly 25, because the last share is the
+				// whole amount (step*count may round just below it).
 				float step = amount / (float)trailItemCount;
 
 				for (int i = 0; i < trailItemCount; i++)
 				{
 					float currentCount = step * (i + 1);
-					int floorCount = (int)Mathf.Floor(currentCount);
+					int floorCount = i == trailItemCount - 1 ? amount : (int)Mathf.Floor(currentCount);
 					int trailValue = floorCount - totalSpent;
 					totalSpent += trailValue;
 					StartCoroutine(SpawnCoin(0, position, trailValue, true));

@@ -162,8 +162,11 @@ namespace DorreMex.HappySliders
 				}
 			}
 			
-			// If every gacha character is bought the list is empty, no winner is chosen and this
-			// dereferences null.
+			// If every gacha character is bought the list is empty: no winner, and nothing is paid.
+			if (winningCharacter == null)
+			{
+				return;
+			}
 			winningCharacter.Load(null, false);
 			m_CharacterFace.sprite = winningCharacter.GetCharacterSprite("Face");
 			winningCharacter.Unload(null);

@@ -27,14 +27,14 @@ namespace DorreMex.HappySliders
                 totalWeight += WeightedGifts[i].Weight;
             }
 
-            // Draws 0..totalWeight inclusive, so the first entry gets one more value: weights 1
-            // and 1 give the first 2 of 3 draws.
-            int random = UnityEngine.Random.Range(0, totalWeight + 1);
+            // Draws 0..totalWeight-1, so each entry gets as many values as its weight: weights 1
+            // and 1 give each 1 of 2 draws.
+            int random = UnityEngine.Random.Range(0, totalWeight);
             int current = 0;
             for (int i = 0; i < WeightedGifts.Count; i++)
             {
                 current += WeightedGifts[i].Weight;
-                if (random <= current)
+                if (random < current)
                 {
                     return WeightedGifts[i].Value;
                 }

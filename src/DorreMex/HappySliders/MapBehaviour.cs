@@ -237,7 +237,7 @@ namespace DorreMex.HappySliders
         /// </summary>
         public bool TileNeedsSmallObstacle(IntVector2 tilePosition)
         {
-            return (m_Map.GetObjectiveTile().Position.y == (tilePosition.y + 1));
+            return (m_Map.GetObjectiveTile().Position.x == tilePosition.x && m_Map.GetObjectiveTile().Position.y == (tilePosition.y + 1));
         }
 
         public void StartDeathAnimation()

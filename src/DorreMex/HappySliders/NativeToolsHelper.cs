@@ -251,12 +251,11 @@ namespace DorreMex.HappySliders
         }
 
         /// <summary>
-        /// Preloads under the save-me placement, while ShowCoinAd shows under the currency
-        /// placement. The two calls use different IDs.
+        /// Preloads under the currency placement that ShowCoinAd shows.
         /// </summary>
         public void LoadCoinAd()
         {
-            m_AdManager.LoadAd(AdManager.AdType.RewardedVideo, c_SaveMeAdID);
+            m_AdManager.LoadAd(AdManager.AdType.RewardedVideo, c_CurrencyAdID);
         }
 
         public void ShowCoinAd()

@@ -28,7 +28,7 @@ namespace DorreMex.Framework.Ads
             // calls do not stack provider loads.
             if (!m_LoadInProgress && !m_Ready)
             {
-                ProviderLoad();
+                ProviderLoad(tag);
                 m_LoadInProgress = true;
             }
         }
@@ -41,7 +41,7 @@ namespace DorreMex.Framework.Ads
                 {
                     m_Shown = true;
                     m_ShowOnLoad = false;
-                    ProviderShow();
+                    ProviderShow(tag);
                     return true;
                 }
                 else
@@ -70,11 +70,12 @@ namespace DorreMex.Framework.Ads
 
         protected override void OnLoadSuccess()
         {
-            // The base call runs first so m_Ready is true before the deferred Show checks it.
+            // The base call runs first so m_Ready is true before the deferred Show checks it. The
+            // deferred Show keeps the tag its request stored.
             base.OnLoadSuccess();
             if (m_ShowOnLoad)
             {
-                Show();
+                Show(m_Tag);
             }
         }
 

@@ -41,7 +41,7 @@ namespace DorreMex.Framework.Ads
         {
             if (!m_LoadInProgress && !m_Ready)
             {
-                ProviderLoad();
+                ProviderLoad(tag);
                 m_LoadInProgress = true;
             }
         }

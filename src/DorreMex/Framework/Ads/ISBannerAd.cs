@@ -25,12 +25,18 @@ namespace DorreMex.Framework.Ads
         }
 
         /// <summary>
-        /// Hides first so m_Shown is cleared before the SDK banner is destroyed.
+        /// Hides first so m_Shown is cleared before the SDK banner is destroyed, then stops
+        /// listening to the SDK's events.
         /// </summary>
         public override void Destroy()
         {
             Hide();
             IronSource.Agent.destroyBanner();
+            IronSourceEvents.onBannerAdLoadedEvent -= OnLoadSuccess;
+            IronSourceEvents.onBannerAdLoadFailedEvent -= OnISLoadError;
+            IronSourceEvents.onBannerAdClickedEvent -= OnClick;
+            IronSourceEvents.onBannerAdScreenPresentedEvent -= OnShow;
+            IronSourceEvents.onBannerAdScreenDismissedEvent -= OnHide;
         }
 
         protected override void ProviderLoad(string tag = AdManager.DEFAULT_TAG)

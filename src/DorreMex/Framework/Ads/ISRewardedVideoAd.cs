@@ -21,9 +21,8 @@ namespace DorreMex.Framework.Ads
 
         protected override bool _Show(string tag = AdManager.DEFAULT_TAG)
         {
-            // Forces the base class past its readiness check, so real availability is checked in
-            // ProviderShow instead of showing the not-ready popup.
-            m_Ready = true;
+            // Readiness is taken from the SDK, so a video it doesn't have shows the not-ready popup.
+            m_Ready = IronSource.Agent.isRewardedVideoAvailable();
             return base._Show(tag);
         }
 

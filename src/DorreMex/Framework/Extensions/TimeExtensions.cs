@@ -15,13 +15,14 @@ namespace DorreMex.Framework.Extensions {
         }
 
         /// <summary>
-        /// Converts a DateTime to a Unix timestamp.
+        /// Converts a DateTime to a Unix timestamp. A local time is taken to UTC first; UTC and
+        /// unspecified times count as they stand.
         /// </summary>
         /// <returns>The timestamp.</returns>
         /// <param name="value">Value.</param>
         public static int ToTimestamp(this DateTime value) {
             var origin = new DateTime(1970, 1, 1);
-            var diff = value.Subtract(origin);
+            var diff = (value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value).Subtract(origin);
 
             return (int) diff.TotalSeconds;
         }

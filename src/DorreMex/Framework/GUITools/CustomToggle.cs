@@ -15,6 +15,7 @@ namespace DorreMex.Framework.GUITools
 
         protected override void Awake()
         {
+            base.Awake();
             // Sync the target to the initial state before listening for changes.
             TargetObject.SetActive(isOn);
             onValueChanged.AddListener(EnableObject);

@@ -86,9 +86,12 @@ namespace DorreMex.Framework.GUITools
                 onEndEdit.Invoke(value);
         }
 
+        /// <summary>
+        /// An empty value counts as zero, as it is displayed.
+        /// </summary>
         public float GetFloatValue(string dummy)
         {
-            return float.Parse(Value);
+            return float.Parse(Value == string.Empty ? "0" : Value);
         }
     }
 }

@@ -37,15 +37,14 @@ namespace DorreMex.Framework.GUITools
 
         public void Pop(string text)
         {
-            // Without stacking, texts wait and show one at a time in arrival order.
-            if (!m_AllowStack && m_BusyTexts.Count > 0)
+            // Without stacking, texts wait and show one at a time in arrival order; when stacking,
+            // a text waits only while every pooled text is busy.
+            if ((!m_AllowStack && m_BusyTexts.Count > 0) || m_Texts.Count == 0)
             {
                 m_TextWaitingRoom.Enqueue(text);
             }
             else
             {
-                // When stacking, every pooled text may be busy; Dequeue then throws
-                // InvalidOperationException.
                 var txt = m_Texts.Dequeue();
                 m_BusyTexts.Add(txt);
                 txt.Pop(transform, text, FreeText);

@@ -47,9 +47,13 @@ namespace DorreMex.Framework.UITimelineAnimation
 
         public string m_EventUUID = string.Empty;
 
+        /// <summary>
+        /// The owner is known only once CreatePlayable has run in this session.
+        /// </summary>
         public void OnDestroy()
         {
-            m_Owner.GetComponent<UTADirector>().DeleteEvent(m_EventUUID);
+            if (m_Owner != null)
+                m_Owner.GetComponent<UTADirector>().DeleteEvent(m_EventUUID);
         }
     }
 }

@@ -32,7 +32,8 @@ namespace DorreMex.Framework.Audio.New
         public ExtendedAudioClip()
         {
             // At construction the serialized fields may not be filled yet, so a base pitch set in
-            // the Inspector is not applied until ResetPitch is called again.
+            // the Inspector is not applied until ResetPitch is called again; an ascent starts
+            // from it all the same.
             ResetPitch();
         }
 
@@ -49,9 +50,9 @@ namespace DorreMex.Framework.Audio.New
                     m_Pitch = UnityEngine.Random.Range(m_BasePitch, m_MaxPitch);
                     break;
                 case PitchMethod.Ascending:
-                    // Ascending adds the step from the last pitch on each play; ResetPitch sets it
-                    // back to the base pitch.
-                    m_Pitch += m_StepPitch;
+                    // Ascending adds the step from the last pitch, at least the base pitch, on each
+                    // play up to the max pitch; ResetPitch sets it back to the base pitch.
+                    m_Pitch = Mathf.Min(Mathf.Max(m_Pitch, m_BasePitch) + m_StepPitch, m_MaxPitch);
                     break;
                 default:
                     // Classic always plays at normal pitch, ignoring the base pitch.
