@@ -53,7 +53,9 @@ namespace DorreMex.Framework.UITimelineAnimation
         public void OnDestroy()
         {
             if (m_Owner != null)
+            {
                 m_Owner.GetComponent<UTADirector>().DeleteEvent(m_EventUUID);
+            }
         }
     }
 }
