@@ -542,7 +542,7 @@ namespace DorreMex.Example
 
         /// <summary>
         /// What the animator controllers would do after this frame: screen states and the animation events that
-        /// carry the game's jobs on.
+        /// carry the game on.
         /// </summary>
         private void Settle()
         {

@@ -1,4 +1,4 @@
-// F5 (extensions; Animator.Reset through FlowTests) and F6 (audio entities).
+// Extensions (Animator.Reset through FlowTests) and audio entities.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

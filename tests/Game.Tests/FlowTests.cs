@@ -1,4 +1,4 @@
-// F1 (UI flow); the tests play the animator's state machine by calling the state behaviours.
+// The UI flow; the tests play the animator's state machine by calling the state behaviours.
 using System;
 using System.Reflection;
 using DorreMex.Framework.GUITools;

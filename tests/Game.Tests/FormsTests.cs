@@ -1,4 +1,4 @@
-// F2 (forms); the validators and FormCheckValidation are in UITests.
+// Forms; the validators and FormCheckValidation are in UITests.
 using System;
 using System.Collections.Generic;
 using DorreMex.Framework.GUITools;

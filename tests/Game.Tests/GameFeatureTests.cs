@@ -1,4 +1,5 @@
-// The game's jobs G8–G19 through the example's scene, then the rules they rest on.
+// Shop, gacha, achievements, gifts, purchases, ads, phone features, sound, reminder, coin display and analytics
+// through the example's scene, then the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;
@@ -137,7 +138,7 @@ namespace Game.Tests
         }
         #endregion
 
-        #region Jobs
+        #region Scenarios
         [Fact]
         public void ShopPageVisitUnlocksItsCharacterMarkedNewUntilChosen()
         {

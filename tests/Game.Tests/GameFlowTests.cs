@@ -1,4 +1,5 @@
-// The game's jobs G1-G7 played through the example's scene, then the rules they rest on.
+// Launch, tutorial, play, level generation, game over, last chance and pause, played through the example's scene,
+// then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -180,9 +181,9 @@ namespace Game.Tests
         }
         #endregion
 
-        #region Jobs
+        #region Scenarios
         [Fact]
-        public void G1_LaunchCountsTheSessionGrantsEarnedAchievementsAndBuildsTheFirstLevelBehindHome()
+        public void LaunchCountsTheSessionGrantsEarnedAchievementsAndBuildsTheFirstLevelBehindHome()
         {
             StringWriter log = new StringWriter();
             TextWriter console = Console.Out;
@@ -211,7 +212,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G2_TutorialGatesEachSwipeToTheAskedDirectionAndWinningLevel2MarksItDone()
+        public void TutorialGatesEachSwipeToTheAskedDirectionAndWinningLevel2MarksItDone()
         {
             Build(false);
             Assert.Equal("Game", Screen);
@@ -244,7 +245,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G3_PlaySlidesToStopsTakesCoinsWinsIntoTheNextDifficultyAndTheTimerEndsTheGame()
+        public void PlaySlidesToStopsTakesCoinsWinsIntoTheNextDifficultyAndTheTimerEndsTheGame()
         {
             Build(true);
             Assert.True(m_Scene.Click("PlayButton"));
@@ -277,7 +278,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G4_TheLevelFollowsTheDifficultyTableWithAPropOnEachObstacleHoleAndCoin()
+        public void TheLevelFollowsTheDifficultyTableWithAPropOnEachObstacleHoleAndCoin()
         {
             Build(true);
             DifficultyLevel first = m_Scene.Application.m_DifficultySettings.GetDifficulty(0);
@@ -296,7 +297,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_GameOverDrawsTheScoreKeepsTheHigherBestAndRestartPlaysFromLevel0()
+        public void GameOverDrawsTheScoreKeepsTheHigherBestAndRestartPlaysFromLevel0()
         {
             Build(true, 3);
             m_Scene.Click("PlayButton");
@@ -336,7 +337,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_FromLevel5AWatchedAdRevivesTheSameLevelOnceAndSkippingEnds()
+        public void FromLevel5AWatchedAdRevivesTheSameLevelOnceAndSkippingEnds()
         {
             Build(true);
             m_Scene.Click("PlayButton");
@@ -384,7 +385,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G7_PauseByTheButtonOrTheApplicationFreezesTheTimerUntilResume()
+        public void PauseByTheButtonOrTheApplicationFreezesTheTimerUntilResume()
         {
             Build(true);
             m_Scene.Click("PlayButton");

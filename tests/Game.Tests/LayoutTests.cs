@@ -1,4 +1,4 @@
-// F3 (custom layouts): CustomLayoutSystem building grid and vertical layouts bottom-up, with AutoSize.
+// Custom layouts: CustomLayoutSystem building grid and vertical layouts bottom-up, with AutoSize.
 using DorreMex.Framework.GUITools;
 using UnityEngine;
 using UnityEngine.StandIn;

@@ -25,8 +25,7 @@ namespace Game.Tests
 
             for (int i = 0; i < 1000; i++)
             {
-                int roll = rng.Range(3, 6);
-                Assert.InRange(roll, 3, 5);
+                Assert.InRange(rng.Range(3, 6), 3, 5);
             }
             var permutation = MathTools.GetRandomNonDuplicateInts(0, 9, 10, rng);
             permutation.Sort();

@@ -1,4 +1,4 @@
-// F4 (widgets); AndroidBackButton is in FlowTests, CustomToggle in UITests.
+// Widgets; AndroidBackButton is in FlowTests, CustomToggle in UITests.
 using System.Collections.Generic;
 using DorreMex.Framework.Extensions;
 using DorreMex.Framework.GUITools;
