@@ -1,5 +1,5 @@
 using System;using System.Collections.Generic;using System.Linq;using System.Text;using UnityEngine;public class AnimatorSiblingIndexSetter:MonoBehaviour{public void SetSiblingIndex(AnimationEvent e)
-{var child=FindDeepChild(transform,e.stringParameter);var integer=e.intParameter;child.SetSiblingIndex(integer);}
+{var child=FindDeepChild(transform,e.stringParameter);child.SetSiblingIndex(e.intParameter);}
 /// <summary>
 /// Checks direct children first, then searches each subtree depth-first. Returns null when nothing
 /// matches.

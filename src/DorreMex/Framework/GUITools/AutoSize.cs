@@ -16,7 +16,7 @@ namespace DorreMex.Framework.GUITools {
             RectTransform rectTransform = (RectTransform)transform;
             Vector2 newSize = rectTransform.sizeDelta;
 
-            bool isAnythingResized = false;
+            bool hasVisibleChild = false;
             float minX = float.PositiveInfinity;
             float minY = float.PositiveInfinity;
             float maxX = float.NegativeInfinity;
@@ -49,11 +49,11 @@ namespace DorreMex.Framework.GUITools {
                         maxY = Mathf.Max(maxY, childRect.yMax);
                     }
 
-                    isAnythingResized = true;
+                    hasVisibleChild = true;
                 }
             }
 
-            if (isAnythingResized) {
+            if (hasVisibleChild) {
                 if (m_ResizeHorizontal) {
                     newSize.x = maxX - minX;
                 }

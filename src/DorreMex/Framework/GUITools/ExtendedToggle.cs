@@ -24,8 +24,8 @@ namespace DorreMex.Framework.GUITools
         public AnimationCurve m_ScaleTransitionCurve;
 
         private float m_Clock;
-        private bool m_ToggleOnInProgress;
         private bool m_ToggleOffInProgress;
+        private bool m_ToggleOnInProgress;
 
         protected override void Awake()
         {
@@ -55,24 +55,24 @@ namespace DorreMex.Framework.GUITools
             }
         }
 
-        private void Toggle(bool enabled)
+        private void Toggle(bool value)
         {
-            if (!enabled)
-            {
-                ToggleOn();
-            }
-            else
+            if (!value)
             {
                 ToggleOff();
             }
+            else
+            {
+                ToggleOn();
+            }
         }
 
-        private void ToggleOn()
+        private void ToggleOff()
         {
             // The clock counts up from 0, so progress = 1 - clock/duration runs from 1 down to 0;
             // duration 0.5 gives 0.6 after 0.2 s.
             m_Clock = 0;
-            m_ToggleOnInProgress = true;
+            m_ToggleOffInProgress = true;
             // With no fade, one step runs now instead of waiting for the next frame.
             if (m_FadeDuration == 0)
             {
@@ -80,14 +80,14 @@ namespace DorreMex.Framework.GUITools
             }
         }
 
-        private void ToggleOff()
+        private void ToggleOn()
         {
             // The clock counts down from the duration, so progress runs from 0 up to 1.
             m_Clock = m_FadeDuration;
             // An unfinished fade to off would otherwise play on afterwards and end off.
-            m_ToggleOnInProgress = false;
+            m_ToggleOffInProgress = false;
 
-            m_ToggleOffInProgress = true;
+            m_ToggleOnInProgress = true;
             if (m_FadeDuration == 0)
             {
                 Update();
@@ -96,19 +96,19 @@ namespace DorreMex.Framework.GUITools
 
         private void Update()
         {
-            if (m_ToggleOffInProgress ||m_ToggleOnInProgress)
+            if (m_ToggleOnInProgress ||m_ToggleOffInProgress)
             {
                 // With no fade, progress jumps to the end (0/0 would give NaN).
                 float progress = m_FadeDuration > 0 ? Mathf.Clamp01(1 - m_Clock / m_FadeDuration) : (isOn ? 1 : 0);
                 UpdateAt(progress);
 
-                if (m_ToggleOffInProgress)
+                if (m_ToggleOnInProgress)
                 {
                     m_Clock -= Time.deltaTime;
 
                     if (m_Clock < 0)
                     {
-                        m_ToggleOffInProgress = false;
+                        m_ToggleOnInProgress = false;
                     }
                 }
                 else
@@ -117,7 +117,7 @@ namespace DorreMex.Framework.GUITools
 
                     if(m_Clock > m_FadeDuration)
                     {
-                        m_ToggleOnInProgress = false;
+                        m_ToggleOffInProgress = false;
                     }
                 }
             }

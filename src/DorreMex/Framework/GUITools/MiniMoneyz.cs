@@ -46,24 +46,24 @@ namespace DorreMex.Framework.GUITools {
                 // and scale noise.
                 float contrary = 1 - Mathf.Abs(direction);
                 m_RolledDuration = m_Duration + Random.value * contrary * m_MaxDurationNoise;
-                // This is the sine of half the cone angle, and it bounds the forward component of
+                // This is the sine of half the cone angle, and it bounds the sideways component of
                 // the unit kick.
-                float cosForwards = Mathf.Sin(Mathf.Deg2Rad * m_MaxConeAngle / 2);
-                float forwards, cross;
+                float maxSideways = Mathf.Sin(Mathf.Deg2Rad * m_MaxConeAngle / 2);
+                float sideways, along;
                 if (direction == -1) {
-                    forwards = cosForwards;
+                    sideways = maxSideways;
                 }
                 else if (direction == 1) {
-                    forwards = -cosForwards;
+                    sideways = -maxSideways;
                 }
                 else {
-                    forwards = (Random.value - 0.5f) * 2 * cosForwards;
+                    sideways = (Random.value - 0.5f) * 2 * maxSideways;
                 }
-                // Picks a random side and completes a unit vector with forwards, so the kick's
+                // Picks a random side and completes a unit vector with sideways, so the kick's
                 // length is m_Velocity.
-                cross = Mathf.Sign(Random.value - 0.5f) * Mathf.Sqrt(1 - forwards * forwards);
+                along = Mathf.Sign(Random.value - 0.5f) * Mathf.Sqrt(1 - sideways * sideways);
                 // In Place, x scales the perpendicular and y scales the line of travel.
-                m_Displacement = new Vector2(forwards, -cross) * m_Velocity;
+                m_Displacement = new Vector2(sideways, -along) * m_Velocity;
                 m_InitialScale = m_BaseScale - Random.value * contrary * m_MaxScaleNoise;
             }
 
@@ -84,12 +84,12 @@ namespace DorreMex.Framework.GUITools {
         }
 
         private void Place(float progress) {
-            float progressSpeed = m_TrailSpeedCurve.Evaluate(progress);
+            float easedProgress = m_TrailSpeedCurve.Evaluate(progress);
             // Forward is the straight line from start to target, and cross is that line rotated
             // 90° in the screen plane.
             Vector3 forwards = (m_TargetPosition - m_InitialPosition).normalized;
             Vector3 cross = Quaternion.AngleAxis(90, Vector3.forward) * forwards;
-            Vector3 initialPlacement = Vector3.Lerp(m_InitialPosition, m_TargetPosition, progressSpeed);
+            Vector3 initialPlacement = Vector3.Lerp(m_InitialPosition, m_TargetPosition, easedProgress);
             Vector3 displacement = cross * m_Displacement.x * m_InitialDisplacementCurve.Evaluate(progress) +
                 forwards * m_Displacement.y * m_InitialDisplacementCurve.Evaluate(progress);
             Vector3 totalPosition = initialPlacement + displacement;
@@ -97,7 +97,7 @@ namespace DorreMex.Framework.GUITools {
             totalPosition.z = 0;
             transform.localPosition = totalPosition;
             // The scale curve is sampled with the eased progress, not raw time.
-            transform.localScale = Vector3.one * m_InitialScale * m_TrailScaleCurve.Evaluate(progressSpeed);
+            transform.localScale = Vector3.one * m_InitialScale * m_TrailScaleCurve.Evaluate(easedProgress);
         }
 
     }

@@ -42,8 +42,8 @@ namespace DorreMex.Framework.GUITools {
                 // the same order.
                 m_ElementCount = content.childCount;
                 m_Elements = content.GetComponentsInChildren<ScrollRectSnappingElement>();
-                foreach (ScrollRectSnappingElement m_Element in m_Elements) {
-                    m_Element.OnActiveChange(false);
+                foreach (ScrollRectSnappingElement element in m_Elements) {
+                    element.OnActiveChange(false);
                 }
 
                 if (m_SnappingPositions.Count == 0) {
