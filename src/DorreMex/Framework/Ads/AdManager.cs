@@ -211,9 +211,9 @@ namespace DorreMex.Framework.Ads
         /// <summary>
         /// Elements registered after ads were removed are not deactivated by this call.
         /// </summary>
-        public void RegisterNoAdsElements(GameObject o)
+        public void RegisterNoAdsElements(GameObject element)
         {
-            m_NoAdsElements.Add(o);
+            m_NoAdsElements.Add(element);
         }
 
         /// <summary>

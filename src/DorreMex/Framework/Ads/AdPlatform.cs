@@ -12,9 +12,9 @@ namespace DorreMex.Framework.Ads
         public abstract void PostInitialization();
         public abstract string GetAPIKey();
         public abstract string GetAdUnitID(AdManager.AdType adType);
-        public abstract BaseBannerAd CreateBanner(AdManager m);
-        public abstract BaseStaticInterstitialAd CreateStaticInterstitial(AdManager m, int interstitialMaxCount, int interstitialEvery);
-        public abstract BaseVideoInterstitialAd CreateVideoInterstitial(AdManager m, int interstitialMaxCount, int interstitialEvery);
-        public abstract BaseRewardedVideoAd CreateRewardedVideo(AdManager m);
+        public abstract BaseBannerAd CreateBanner(AdManager manager);
+        public abstract BaseStaticInterstitialAd CreateStaticInterstitial(AdManager manager, int interstitialMaxCount, int interstitialEvery);
+        public abstract BaseVideoInterstitialAd CreateVideoInterstitial(AdManager manager, int interstitialMaxCount, int interstitialEvery);
+        public abstract BaseRewardedVideoAd CreateRewardedVideo(AdManager manager);
     }
 }

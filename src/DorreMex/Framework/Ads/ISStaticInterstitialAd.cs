@@ -39,7 +39,7 @@ namespace DorreMex.Framework.Ads
 
         #endregion
 
-        protected override void ProviderLoad(string tag = "default")
+        protected override void ProviderLoad(string tag = AdManager.DEFAULT_TAG)
         {
             IronSource.Agent.loadInterstitial();
         }
@@ -48,7 +48,7 @@ namespace DorreMex.Framework.Ads
         /// The base class should only call this once the ad is loaded; the readiness check logs and
         /// returns without showing if that order was broken.
         /// </summary>
-        protected override void ProviderShow(string tag = "default")
+        protected override void ProviderShow(string tag = AdManager.DEFAULT_TAG)
         {
             if (!IronSource.Agent.isInterstitialReady())
             {
@@ -58,7 +58,7 @@ namespace DorreMex.Framework.Ads
 
             // The placement name "default" maps to the parameterless show; any other tag is passed
             // to IronSource as a placement name.
-            if (tag == "default")
+            if (tag == AdManager.DEFAULT_TAG)
             {
                 IronSource.Agent.showInterstitial();
             }

@@ -35,7 +35,7 @@ namespace DorreMex.Framework.Ads
 
         #endregion
 
-        protected override void ProviderLoad(string tag = "default")
+        protected override void ProviderLoad(string tag = AdManager.DEFAULT_TAG)
         {
             IronSource.Agent.loadInterstitial();
         }
@@ -44,7 +44,7 @@ namespace DorreMex.Framework.Ads
         /// Showing is skipped with an error log when IronSource reports no ad ready, which means
         /// load and show were called out of order.
         /// </summary>
-        protected override void ProviderShow(string tag = "default")
+        protected override void ProviderShow(string tag = AdManager.DEFAULT_TAG)
         {
             if (!IronSource.Agent.isInterstitialReady())
             {
@@ -54,7 +54,7 @@ namespace DorreMex.Framework.Ads
 
             // "default" selects the SDK's parameterless show; other tags are sent as placement
             // names.
-            if (tag == "default")
+            if (tag == AdManager.DEFAULT_TAG)
             {
                 IronSource.Agent.showInterstitial();
             }

@@ -43,25 +43,25 @@ namespace DorreMex.Framework.Ads
             return null;
         }
 
-        public override BaseBannerAd CreateBanner(AdManager m)
+        public override BaseBannerAd CreateBanner(AdManager manager)
         {
             // Bottom-anchored smart-size banner.
-            return new ISBannerAd(m, IronSourceBannerPosition.BOTTOM, IronSourceBannerSize.SMART_BANNER);
+            return new ISBannerAd(manager, IronSourceBannerPosition.BOTTOM, IronSourceBannerSize.SMART_BANNER);
         }
 
-        public override BaseRewardedVideoAd CreateRewardedVideo(AdManager m)
+        public override BaseRewardedVideoAd CreateRewardedVideo(AdManager manager)
         {
-            return new ISRewardedVideoAd(m);
+            return new ISRewardedVideoAd(manager);
         }
 
-        public override BaseStaticInterstitialAd CreateStaticInterstitial(AdManager m, int interstitialMaxCount, int interstitialEvery)
+        public override BaseStaticInterstitialAd CreateStaticInterstitial(AdManager manager, int interstitialMaxCount, int interstitialEvery)
         {
-            return new ISStaticInterstitialAd(m, interstitialMaxCount, interstitialEvery);
+            return new ISStaticInterstitialAd(manager, interstitialMaxCount, interstitialEvery);
         }
 
-        public override BaseVideoInterstitialAd CreateVideoInterstitial(AdManager m, int interstitialMaxCount, int interstitialEvery)
+        public override BaseVideoInterstitialAd CreateVideoInterstitial(AdManager manager, int interstitialMaxCount, int interstitialEvery)
         {
-            return new ISVideoInterstitialAd(m, interstitialMaxCount, interstitialEvery);
+            return new ISVideoInterstitialAd(manager, interstitialMaxCount, interstitialEvery);
         }
     }
 }
