@@ -60,7 +60,7 @@ namespace DorreMex.Framework.Audio
             }
         }
 
-        public void PlaySound(AudioClip c, bool pitchVariation = true)
+        public void PlaySound(AudioClip clip, bool pitchVariation = true)
         {
             if (pitchVariation)
             {
@@ -86,7 +86,7 @@ namespace DorreMex.Framework.Audio
                 m_Source.pitch = 1;
             }
 
-            m_SoundManager.PlayDedicatedSound(this, c);
+            m_SoundManager.PlayDedicatedSound(this, clip);
         }
 
         /// <summary>

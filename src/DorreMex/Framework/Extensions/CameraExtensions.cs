@@ -3,13 +3,13 @@ using UnityEngine;
 namespace DorreMex.Framework.Extensions {
     public static class CameraExtensions {
 
-        public static void AddCulling(this Camera c, string maskName) {
+        public static void AddCulling(this Camera c, string layerName) {
             // Bit operations, so adding a layer already culled or removing one that isn't changes nothing.
-            c.cullingMask |= 1 << LayerMask.NameToLayer(maskName);
+            c.cullingMask |= 1 << LayerMask.NameToLayer(layerName);
         }
 
-        public static void RemoveCulling(this Camera c, string maskName) {
-            c.cullingMask &= ~(1 << LayerMask.NameToLayer(maskName));
+        public static void RemoveCulling(this Camera c, string layerName) {
+            c.cullingMask &= ~(1 << LayerMask.NameToLayer(layerName));
         }
 
         public static Vector2 GetNormalizedScreenPosition(this Camera c, Vector3 position) {

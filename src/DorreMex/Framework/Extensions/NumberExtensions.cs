@@ -42,7 +42,7 @@ namespace DorreMex.Framework.Extensions {
         public static int Remap(this int value, int from1, int to1, int from2, int to2)
         {
             float val = Mathf.Clamp(value, from1, to1);
-            return (int)Remap(val, (float)from1, (float)to1, (float)from2, (float)to2);
+            return (int)Remap(val, from1, to1, from2, to2);
         }
 
         public static string ToMoneyString(this double value, string currencySymbol = "$", int decimalCount = 0, CurrencySymbolPosition currencySymbolPosition = CurrencySymbolPosition.NoSpaceBefore)

@@ -84,8 +84,7 @@ namespace DorreMex.Framework.Extensions {
         /// </summary>
         /// <param name="str">String.</param>
         public static byte[] ToBytes(this string str) {
-            byte[] bytes = Encoding.UTF8.GetBytes(str);
-            return bytes;
+            return Encoding.UTF8.GetBytes(str);
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace DorreMex.Framework.Extensions {
         /// <returns>The bytes.</returns>
         /// <param name="bytes">Bytes.</param>
         public static string FromBytes(this byte[] bytes) {
-            string str = Encoding.UTF8.GetString(bytes);
-            return str;
+            return Encoding.UTF8.GetString(bytes);
         }
     }
 }

@@ -11,7 +11,7 @@ return"/"+current.name;return current.parent.GetPath()+"/"+current.name;}
 /// their original order, so Reparent can restore it.
 /// </summary>
 public static UnityEngine.Transform[]DeparentChildren(this UnityEngine.Transform t)
-{int i=t.childCount;UnityEngine.Transform[]children=new UnityEngine.Transform[i];for(int childIter=i-1;childIter>=0;childIter--)
+{int childCount=t.childCount;UnityEngine.Transform[]children=new UnityEngine.Transform[childCount];for(int childIter=childCount-1;childIter>=0;childIter--)
 {children[childIter]=t.GetChild(childIter);t.GetChild(childIter).SetParent(t.parent);}return children;}
 public static void Reparent(this UnityEngine.Transform t,UnityEngine.Transform[]children)
 {for(int i=0;i<children.Length;i++)
