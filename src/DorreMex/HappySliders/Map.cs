@@ -300,7 +300,7 @@ namespace DorreMex.HappySliders
 		public void TryGeneration(int tryCount, int minMove, int maxMove, int fakeCount, bool isFirstGeneration,
 								  float coinProbability, int coinMaxCount)
 		{
-			var validV = new List<IntVector2>();
+			var validMoveList = new List<IntVector2>();
 			Tile[] validTiles = new Tile[0];
 			Tile validStart = null;
 			Tile validObjective = null;
@@ -322,7 +322,7 @@ namespace DorreMex.HappySliders
 							// The first valid map is kept by reference; each new Generate call
 							// allocates a fresh array, so it is not overwritten.
 							validTiles = m_Tiles;
-							validV = moveList;
+							validMoveList = moveList;
 							validStart = m_StartingTile;
 							validObjective = m_ObjectiveTile;
 							hasValid = true;
@@ -448,7 +448,7 @@ namespace DorreMex.HappySliders
 				}
 
 				// Possible directions from this tile.
-				var d = new List<Controls.Direction>() {
+				var directions = new List<Controls.Direction>() {
 					Controls.Direction.Down,
 					Controls.Direction.Left,
 					Controls.Direction.Right,
@@ -462,17 +462,17 @@ namespace DorreMex.HappySliders
 				{
 					// Both the reverse direction and the same direction are removed, so every step
 					// turns by 90 degrees.
-					d.Remove(oldOppDir = Controls.GetReverseDirection(oldDir));
-					d.Remove(oldDir);
+					directions.Remove(oldOppDir = Controls.GetReverseDirection(oldDir));
+					directions.Remove(oldDir);
 				}
 
 				// Valid moves for generation. Stores the length of the valid segment in that direction.
 				var feasibleDirections = new Dictionary<Controls.Direction, List<int>>();
 				var directionTowardsObjective = Controls.Direction.None;
 				int distanceToObjective = -1;
-				for(int i = d.Count - 1; i >= 0; --i)
+				for(int i = directions.Count - 1; i >= 0; --i)
 				{
-					var dir = d[i];
+					var dir = directions[i];
 					var directionVector = Controls.DirectionToVector(dir);
 
 					var feasibleDistances = new List<int>();
@@ -516,9 +516,9 @@ namespace DorreMex.HappySliders
 					// Cannot move in this direction.
 					if(feasibleDistances.Count == 0)
 					{
-						// Removing from d while iterating backwards is valid because index i has
+						// Removing from directions while iterating backwards is valid because index i has
 						// already been visited.
-						d.Remove(dir);
+						directions.Remove(dir);
 						continue;
 					}
 
@@ -526,13 +526,13 @@ namespace DorreMex.HappySliders
 				}
 
 				// Dead end. Retry world generation.
-				if(d.Count == 0)
+				if(directions.Count == 0)
 				{
 					return GenerationResult.Invalid;
 				}
 
-				// Range upper bound excludes d.Count here, so it indexes d safely.
-				Controls.Direction newDir = d[s_LevelRandomGenerator.Range(0, d.Count)];
+				// Range upper bound excludes directions.Count here, so it indexes directions safely.
+				Controls.Direction newDir = directions[s_LevelRandomGenerator.Range(0, directions.Count)];
 
 				int moveDistance;
 				if(newDir == directionTowardsObjective)
@@ -551,10 +551,9 @@ namespace DorreMex.HappySliders
 					// Place obstacles and check for limits.
 					if(directionTowardsObjective != Controls.Direction.None)
 					{
-						var newDirection = Controls.DirectionToVector(directionTowardsObjective);
 						// Blocks the straight line to the objective so the puzzle cannot be solved
 						// by one shortcut slide.
-						Tile newTile = GetTile(position + newDirection);
+						Tile newTile = GetTile(position + Controls.DirectionToVector(directionTowardsObjective));
 
 						if(!newTile.IsMainPathTile)
 						{
@@ -572,9 +571,7 @@ namespace DorreMex.HappySliders
 				// Iterate over the new tiles of the sequence.
 				for(int j = 1; j <= moveDistance; ++j)
 				{
-					IntVector2 newTilePosition = position + Controls.DirectionToVector(newDir) * j;
-					var tile = GetTile(newTilePosition);
-					tile.IsMainPathTile = true;
+					GetTile(position + Controls.DirectionToVector(newDir) * j).IsMainPathTile = true;
 				}
 
 				oldDir = newDir;
@@ -604,8 +601,7 @@ namespace DorreMex.HappySliders
 
 		private void RollDeathTiles(Tile t)
 		{
-			var adjacentTiles = GetAdjacentTiles(t);
-			foreach(var adjacentTile in adjacentTiles)
+			foreach(var adjacentTile in GetAdjacentTiles(t))
 			{
 				if(adjacentTile.IsVoid && !adjacentTile.IsMainPathTile)
 				{
@@ -651,8 +647,7 @@ namespace DorreMex.HappySliders
 
 		private void AddCoins(float coinProbability, int coinMaxCount)
 		{
-			float rng = s_LevelRandomGenerator.Value;
-			if(rng <= coinProbability)
+			if(s_LevelRandomGenerator.Value <= coinProbability)
 			{
 				// This gives 1 to coinMaxCount coins, one always on the main path and the rest on
 				// any void tile.
