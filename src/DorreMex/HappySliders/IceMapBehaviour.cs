@@ -9,7 +9,7 @@ namespace DorreMex.HappySliders
 	public class IceMapBehaviour : MapBehaviour
 	{
 		private const float c_AnimationPeriod = 0.8975979f;
-		private const float c_AnimationAmplitude = 0.1f;
+		private const float c_EdgeMargin = 0.1f;
 
 		private static Color c_SnowColorShadowMask = new Color(1.0f, 0.0f, 1.0f);
 		private static Color c_SnowColorSnowMask = new Color(0.0f, 1.0f, 1.0f);
@@ -93,25 +93,25 @@ namespace DorreMex.HappySliders
 				{
 					// The offsets are in tile units from the tile's lower-left corner; Top and
 					// Right add 1.0 to reach the far edge.
-					Vector2 animationAmplitudeOffset = Vector2.zero;
-					Vector2 animationPeriodOffset = Vector2.zero;
+					Vector2 borderStartOffset = Vector2.zero;
+					Vector2 borderDirection = Vector2.zero;
 					switch(borderType)
 					{
 						case Tile.BorderType.Left:
-							animationAmplitudeOffset = Vector2.left * c_AnimationAmplitude;
-							animationPeriodOffset = Vector2.up;
+							borderStartOffset = Vector2.left * c_EdgeMargin;
+							borderDirection = Vector2.up;
 							break;
 						case Tile.BorderType.Top:
-							animationAmplitudeOffset = Vector2.up * (1.0f + c_AnimationAmplitude);
-							animationPeriodOffset = Vector2.right;
+							borderStartOffset = Vector2.up * (1.0f + c_EdgeMargin);
+							borderDirection = Vector2.right;
 							break;
 						case Tile.BorderType.Right:
-							animationAmplitudeOffset = Vector2.right * (1.0f + c_AnimationAmplitude);
-							animationPeriodOffset = Vector2.up;
+							borderStartOffset = Vector2.right * (1.0f + c_EdgeMargin);
+							borderDirection = Vector2.up;
 							break;
 						case Tile.BorderType.Bottom:
-							animationAmplitudeOffset = Vector2.down * c_AnimationAmplitude;
-							animationPeriodOffset = Vector2.right;
+							borderStartOffset = Vector2.down * c_EdgeMargin;
+							borderDirection = Vector2.right;
 							break;
 					}
 					// Disks on the border.
@@ -134,7 +134,7 @@ namespace DorreMex.HappySliders
 						var radius = Mathf.RoundToInt(gap * _SnowTextureTileWidth);
 						radii.Add(radius);
 
-						centers.Add(TileCoordinateToPixelCoordinates(tile.Position, animationAmplitudeOffset + animationPeriodOffset * currentOffset));
+						centers.Add(TileCoordinateToPixelCoordinates(tile.Position, borderStartOffset + borderDirection * currentOffset));
 						currentOffset += gap;
 					}
 				}
@@ -150,9 +150,9 @@ namespace DorreMex.HappySliders
 					{
 						// Kept within 0.1 of the tile edge, so random disks stay near the
 						// obstacle's center.
-						float x = LehmerRandom.GlobalInstance.Range(c_AnimationAmplitude, 1.0f - c_AnimationAmplitude);
-						float y = LehmerRandom.GlobalInstance.Range(c_AnimationAmplitude, 1.0f - c_AnimationAmplitude);
-						float radius = LehmerRandom.GlobalInstance.Range(c_AnimationAmplitude + 0.05f, 0.3f);
+						float x = LehmerRandom.GlobalInstance.Range(c_EdgeMargin, 1.0f - c_EdgeMargin);
+						float y = LehmerRandom.GlobalInstance.Range(c_EdgeMargin, 1.0f - c_EdgeMargin);
+						float radius = LehmerRandom.GlobalInstance.Range(c_EdgeMargin + 0.05f, 0.3f);
 
 						radii.Add((int)(radius * _SnowTextureTileWidth));
 						centers.Add(TileCoordinateToPixelCoordinates(tile.Position, new Vector2(x, y)));
@@ -162,16 +162,14 @@ namespace DorreMex.HappySliders
 
 			for(int i = 0; i < centers.Count; ++i)
 			{
-				var center = centers[i];
 				// Shadow masks are drawn as disks having their center shifted down.
-				GenerateDisk(m_TexturePixels, center + IntVector2.down * 4, radii[i], c_SnowColorShadowMask);
+				GenerateDisk(m_TexturePixels, centers[i] + IntVector2.down * 4, radii[i], c_SnowColorShadowMask);
 			}
 			// Snow caps are generated in the second pass to prevent them from being overlapped.
 			for(int i = 0; i < centers.Count; ++i)
 			{
-				var center = centers[i];
 				// Snow caps are drawn as regular disks.
-				GenerateDisk(m_TexturePixels, center, radii[i], c_SnowColorSnowMask);
+				GenerateDisk(m_TexturePixels, centers[i], radii[i], c_SnowColorSnowMask);
 			}
 
 			m_SnowTexture.SetPixels(m_TexturePixels);
@@ -180,10 +178,9 @@ namespace DorreMex.HappySliders
 
 		private IntVector2 TileCoordinateToPixelCoordinates(IntVector2 tilePosition, Vector2 offset)
 		{
-			Vector2 v = new Vector2(
+			return new IntVector2(new Vector2(
 				_SnowTextureTileWidth * (tilePosition.x + offset.x),
-				_SnowTextureTileHeight * (tilePosition.y + offset.y));
-			return new IntVector2(v);
+				_SnowTextureTileHeight * (tilePosition.y + offset.y)));
 		}
 
 		/// <summary>
@@ -206,7 +203,7 @@ namespace DorreMex.HappySliders
 				int u = -horizontalRadius;
 				// Flat row-major index; it is advanced alongside u rather than recomputed for each
 				// pixel.
-				int c = (j + centerY) * width + u + centerX;
+				int pixelIndex = (j + centerY) * width + u + centerX;
 				while(u < horizontalRadius)
 				{
 					// A radius of 0 gives an empty loop, so the division by zero is never reached.
@@ -214,11 +211,11 @@ namespace DorreMex.HappySliders
 					{
 						// Clamping keeps off-texture pixels inside the array; they land on the
 						// first or last pixel instead of throwing.
-						int index = Mathf.Clamp(c, 0, length - 1);
+						int index = Mathf.Clamp(pixelIndex, 0, length - 1);
 						pixels[index] = color;
 					}
 					u += 1;
-					c += 1;
+					pixelIndex += 1;
 				}
 			}
 		}

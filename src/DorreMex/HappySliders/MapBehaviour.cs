@@ -100,11 +100,11 @@ namespace DorreMex.HappySliders
             // Keep the current RNG value to regenerate the same visual
             m_CurrentRNGBeforeVisual = LehmerRandom.GlobalInstance.Current;
 
-            // Instanciate tiles
-            InstanciateVisual();
+            // Instantiate tiles
+            InstantiateVisual();
 
             // Scale reflection
-            TileBehaviour.SetReflectionTiling((float)Height / (float)c_ReferenceHeight);
+            TileBehaviour.SetReflectionTiling((float)Height / c_ReferenceHeight);
 
         }
 
@@ -115,15 +115,15 @@ namespace DorreMex.HappySliders
             // Set current before seed to generate the same visual
             LehmerRandom.GlobalInstance.SetCurrent(m_CurrentRNGBeforeVisual);
 
-            // Instanciate tiles
-            InstanciateVisual();
+            // Instantiate tiles
+            InstantiateVisual();
         }
 
         /// <summary>
         /// Map tiles are 1-based, so cell (i + 1, j + 1) goes to index j * Width + i. With Width 5,
         /// tile (2, 3) lands at index 11.
         /// </summary>
-        public void InstanciateVisual()
+        public void InstantiateVisual()
         {
             // Create behaviours linked to each tile
             m_Tiles = new TileBehaviour[Width * Height];
@@ -134,7 +134,7 @@ namespace DorreMex.HappySliders
                     // Each tile visual takes its random values from the global RNG in this fixed
                     // order. Changing the loop order changes the visuals that ResetVisual
                     // restores.
-                    m_Tiles[j * Width + i] = m_Map.GetTile(i + 1, j + 1).InstanciateVisual(this);
+                    m_Tiles[j * Width + i] = m_Map.GetTile(i + 1, j + 1).InstantiateVisual(this);
                 }
             }
         }
@@ -225,8 +225,7 @@ namespace DorreMex.HappySliders
         {
             for (int i = 0, length = m_Tiles.Length; i < length; i++)
             {
-                TileBehaviour tile = m_Tiles[i];
-                tile.DisableParticles();
+                m_Tiles[i].DisableParticles();
             }
         }
 
@@ -278,7 +277,7 @@ namespace DorreMex.HappySliders
 
             // Leaves the first 3/8 of the rows (rounded down) out of the digit grid. With Height 8
             // that skips 3 rows and draws into 5.
-            int topPadding = Mathf.FloorToInt((float)Height * (float)3 / (float)8);
+            int topPadding = Mathf.FloorToInt((float)Height * 3 / 8);
 
             List<TileBehaviour> tiles = new List<TileBehaviour>();
 

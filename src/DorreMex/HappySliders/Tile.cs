@@ -173,7 +173,7 @@ namespace DorreMex.HappySliders
         /// Creates the visual, keeps a reference to it and parents it under the map's Tiles
         /// container.
         /// </summary>
-        public TileBehaviour InstanciateVisual(MapBehaviour map)
+        public TileBehaviour InstantiateVisual(MapBehaviour map)
         {
             m_Behaviour = TileBehaviour.CreateTile(this);
             m_Behaviour.transform.SetParent(map.GetTilesTransform());

@@ -50,8 +50,7 @@ namespace DorreMex.HappySliders
         public static TileBehaviour CreateTile(Tile tile)
         {
             EnvironmentData environmentData = ApplicationController.GetEnvironmentData();
-            GameObject prefab = environmentData.BaseTile;
-            GameObject go = Instantiate(prefab);
+            GameObject go = Instantiate(environmentData.BaseTile);
             TileBehaviour tileBehaviour = go.GetComponent<TileBehaviour>();
             tileBehaviour.LinkWithTile(tile);
 
@@ -69,10 +68,9 @@ namespace DorreMex.HappySliders
                     break;
                 case Tile.TileType.Coin:
                     addedObject = Instantiate(ApplicationController.Instance.m_CoinPrefab);
-                    Coin coin = addedObject.GetComponent<Coin>();
                     // Walking onto a coin tile runs Coin.Collect once, because TriggerTileEvents
                     // clears the list afterwards.
-                    events.Add(coin.Collect);
+                    events.Add(addedObject.GetComponent<Coin>().Collect);
                     break;
             }
 
