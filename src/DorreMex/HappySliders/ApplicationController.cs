@@ -78,7 +78,7 @@ namespace DorreMex.HappySliders
         /// Starts with a no-op subscriber, so the invocation list is never empty and
         /// GetInvocationList never runs on null.
         /// </summary>
-        public event GameCompletedInterruption GameCompletedEvent = (int a) => { return false; };
+        public event GameCompletedInterruption GameCompletedEvent = (int level) => { return false; };
         #endregion
 
         #region GameCompletedProperties
@@ -513,7 +513,7 @@ namespace DorreMex.HappySliders
         private const string c_HiddenObjectsWhilePausedTag = "HiddenWhilePaused";
         private GameObject[] m_HiddenObjects;
         private bool m_BufferedPause;
-        private bool m_RenableVolume;
+        private bool m_ReenableVolume;
 
         public void Pause()
         {
@@ -539,8 +539,8 @@ namespace DorreMex.HappySliders
                 GetEnvironmentData().SurfaceMaterial.SetFloat("_SnowEnabled", 0);
                 // Muted players stay muted; otherwise volume dips to 20% and comes back on
                 // unpause.
-                m_RenableVolume = m_SoundManager.GlobalVolume > 0;
-                if (m_RenableVolume)
+                m_ReenableVolume = m_SoundManager.GlobalVolume > 0;
+                if (m_ReenableVolume)
                 {
                     m_SoundManager.SetGlobalVolume(0.2f);
                     m_MusicManager.Refresh(-1);
@@ -554,7 +554,7 @@ namespace DorreMex.HappySliders
             m_PauseInputs = false;
             m_PauseAnimations = false;
             PauseRules = false;
-            if (m_RenableVolume)
+            if (m_ReenableVolume)
             {
                 m_SoundManager.SetGlobalVolume(1f);
                 m_MusicManager.Refresh(-1);
