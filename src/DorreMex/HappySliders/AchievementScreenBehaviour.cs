@@ -53,7 +53,7 @@ namespace DorreMex.HappySliders
 			character.Load(null, false);
 			GachaScreenBehaviour.LastUnlockedCharacterName = character.Name;
 			m_CharacterFace.sprite = character.GetCharacterSprite("Happy");
-			m_LevelReachedText.SetVariable("LEVEL", levelReached);
+			m_LevelReachedText.SetVariable(GameLocalization.c_Level, levelReached);
 			m_LevelReachedText.Localize();
 			character.Unload(null);
 		}

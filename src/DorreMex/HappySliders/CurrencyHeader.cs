@@ -70,8 +70,7 @@ namespace DorreMex.HappySliders
 			bool triggerRebuild = gameObject.activeInHierarchy && (forceUpdateLayout || m_Value.ToString().Length != count.ToString().Length);
 
 			m_Value = count;
-			string txt = "x" + count;
-			m_Text.text = txt;
+			m_Text.text = "x" + count;
 
 			if (triggerRebuild)
 			{
@@ -103,7 +102,7 @@ namespace DorreMex.HappySliders
 
 				// Maps 10..150 coins onto 10..50 trail items. A value above 150 would map past 50
 				// unless Remap clamps.
-				int trailItemCount = (int)amount.Remap(c_MaxCoinForTrail, 150, c_MaxCoinForTrail, c_CoinPerSecond);
+				int trailItemCount = amount.Remap(c_MaxCoinForTrail, 150, c_MaxCoinForTrail, c_CoinPerSecond);
 				// Each item takes the floor of its running share. For 25 coins, with 14 items at a
 				// step of about 1.79, the values add up to exactly 25, because the last share is the
 				// whole amount (step*count may round just below it).
@@ -118,7 +117,7 @@ namespace DorreMex.HappySliders
 					StartCoroutine(SpawnCoin(0, position, trailValue, true));
 				}
 
-				GameObject floatingText = (GameObject)Instantiate(m_FloatingTextPrefab);
+				GameObject floatingText = Instantiate(m_FloatingTextPrefab);
 				floatingText.GetComponent<CurrencyFloatingText>().SetValue(amount);
 				floatingText.transform.SetParent(transform, false);
 				floatingText.transform.position = position;
@@ -132,7 +131,7 @@ namespace DorreMex.HappySliders
 		public IEnumerator SpawnCoin(float delay, Vector3 position, int coinValue, bool burst)
 		{
 			yield return new WaitForSeconds(delay);
-			GameObject newItem = (GameObject)Instantiate(m_TrailItemPrefab);
+			GameObject newItem = Instantiate(m_TrailItemPrefab);
 			newItem.transform.SetParent(transform, false);
 			CurrencyTrailItem item = newItem.GetComponent<CurrencyTrailItem>();
 			item.Initialize(this, position, m_TrailDestinationTransform, coinValue, burst);

@@ -62,8 +62,7 @@ namespace DorreMex.HappySliders
 
 		private void Update()
 		{
-			float progress = m_Clock / m_Duration;
-			Place(progress);
+			Place(m_Clock / m_Duration);
 			m_Clock += Time.deltaTime;
 			// Checked after moving the coin, so its last position is drawn at progress < 1.
 			if (m_Clock >= m_Duration)

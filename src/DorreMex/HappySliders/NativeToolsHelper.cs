@@ -84,10 +84,7 @@ namespace DorreMex.HappySliders
         /// </summary>
         public void ShowRateAppPopup()
         {
-            string appID = string.Empty;
-            appID = c_PlayStoreAppID;
-
-            PrimitiveNative.Instance.Popups.ShowRatePopup(appID,
+            PrimitiveNative.Instance.Popups.ShowRatePopup(c_PlayStoreAppID,
                 m_LocalizationManager.Localize(c_RateTitle),
                 m_LocalizationManager.Localize(c_RateMessage),
                 m_LocalizationManager.Localize(c_RateYesOption),
@@ -161,7 +158,7 @@ namespace DorreMex.HappySliders
             string toShare = m_LocalizationManager.Localize(c_ShareGameMessage,
                                 new Dictionary<string, string>()
                                     {
-                                        {"STOREURL", GetStoreURL()},
+                                        {GameLocalization.c_StoreURL, GetStoreURL()},
                                     },
                                 LocalizationCase.Keep);
             PrimitiveNative.Instance.SocialSharing.ShareImageWithCaption(m_LocalizationManager.Localize(c_ShareTitle),
@@ -177,8 +174,8 @@ namespace DorreMex.HappySliders
             string toShare = m_LocalizationManager.Localize(c_ShareScoreMessage,
                                 new Dictionary<string, string>()
                                     {
-                                        {"SCORE", SingletonMonoBehaviour<ApplicationController>.Instance.CurrentScore.ToString()},
-                                        {"STOREURL", GetStoreURL()},
+                                        {GameLocalization.c_Score, SingletonMonoBehaviour<ApplicationController>.Instance.CurrentScore.ToString()},
+                                        {GameLocalization.c_StoreURL, GetStoreURL()},
                                     },
                                 LocalizationCase.Keep);
             PrimitiveNative.Instance.SocialSharing.ShareImageWithCaption(m_LocalizationManager.Localize(c_ShareTitle),                                                                           
@@ -193,7 +190,7 @@ namespace DorreMex.HappySliders
             string toShare = m_LocalizationManager.Localize(c_ShareCharacterMessage,
                                 new Dictionary<string, string>()
                                     {
-                                        {"STOREURL", GetStoreURL()},
+                                        {GameLocalization.c_StoreURL, GetStoreURL()},
                                     },
                                 LocalizationCase.Keep);
             PrimitiveNative.Instance.SocialSharing.ShareImageWithCaption(m_LocalizationManager.Localize(c_ShareTitle),
@@ -217,8 +214,7 @@ namespace DorreMex.HappySliders
         /// </summary>
         private string GetStoreURL()
         {
-            string storeURL = "store.example/app";
-            return storeURL;
+            return "store.example/app";
         }
 
         public void ContactMail()
@@ -279,7 +275,7 @@ namespace DorreMex.HappySliders
                                                           m_LocalizationManager.Localize(c_RewardedAdMessage,
                                                                     new Dictionary<string, string>()
                                                                     {
-                                                                        {"REWARDEDCOINS", c_RewardedAdsValue.ToString()},
+                                                                        {GameLocalization.c_RewardedCoins, c_RewardedAdsValue.ToString()},
                                                                     }),
                                                           m_LocalizationManager.Localize(c_OKText));
             }

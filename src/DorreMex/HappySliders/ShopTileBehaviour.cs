@@ -63,12 +63,12 @@ namespace DorreMex.HappySliders
 			m_IAPManager = GameIAPManager.Instance;
 			
 			// environment tile
-			m_Tile = (GameObject)Instantiate(environmentData.UITile);
+			m_Tile = Instantiate(environmentData.UITile);
 			m_Tile.transform.SetParent(transform, false);
 			
 			// character tile
 			m_CharacterData.Load("LitePrefab", false);
-			m_Character = ((GameObject)Instantiate(m_CharacterData.LitePrefab)).GetComponent<CharacterShopBehaviour>();
+			m_Character = Instantiate(m_CharacterData.LitePrefab).GetComponent<CharacterShopBehaviour>();
 			m_Character.transform.SetParent(transform, false);
 			
 			// organizers should be the latest in hierarchy, but tile shouldn't be in front of them
@@ -166,7 +166,7 @@ namespace DorreMex.HappySliders
 			m_MysteryCube.SetActive(false);
 			m_FBLike.SetActive(false);
 			
-			m_PriceText.SetVariable("LEVEL", "" + level);
+			m_PriceText.SetVariable(GameLocalization.c_Level, "" + level);
 			m_PriceText.Localize();
 			m_Status = TileStatus.LockedAchievement;
 		}
