@@ -18,7 +18,7 @@ namespace DorreMex.HappySliders
 	public class GachaScreenBehaviour : SingletonMonoBehaviour<GachaScreenBehaviour> 
 	{
 		#region Static fields
-		private static readonly int c_AnimatorTriggerHash = Animator.StringToHash("Crackle");
+		private static readonly int c_AnimatorCrackleHash = Animator.StringToHash("Crackle");
 		private static readonly int c_AnimatorRetryHash = Animator.StringToHash("Retry");
 		private static readonly int c_AnimatorIsGachaHash = Animator.StringToHash("IsGacha");
 		public const int c_GachaPrice = 200;
@@ -89,7 +89,7 @@ namespace DorreMex.HappySliders
 				PayAndReward();
 				m_ShouldPay = false;
 			}
-			m_GachaAnimator.SetTrigger(c_AnimatorTriggerHash);
+			m_GachaAnimator.SetTrigger(c_AnimatorCrackleHash);
 		}
 		
 		public void ShowReward()

@@ -189,15 +189,15 @@ namespace DorreMex.HappySliders
 
         public void BuyCharacter(string characterName)
         {
-            List<string> boughts = m_BoughtCharacters.GetValue();
-            if (boughts.Contains(characterName))
+            List<string> boughtCharacters = m_BoughtCharacters.GetValue();
+            if (boughtCharacters.Contains(characterName))
             {
                 Debug.LogWarning("Unlocking an already unlocked character ?");
                 return;
             }
 
-            boughts.Add(characterName);
-            m_BoughtCharacters.SetValue(boughts);
+            boughtCharacters.Add(characterName);
+            m_BoughtCharacters.SetValue(boughtCharacters);
             m_BoughtCharacters.Save();
         }
 
@@ -283,14 +283,14 @@ namespace DorreMex.HappySliders
             m_Achievements.Save();
         }
 
-        public void AddCurrencyListener(ICurrencyListener i)
+        public void AddCurrencyListener(ICurrencyListener listener)
         {
-            m_CurrencyListeners.Add(i);
+            m_CurrencyListeners.Add(listener);
         }
 
-        public void RemoveCurrencyListener(ICurrencyListener i)
+        public void RemoveCurrencyListener(ICurrencyListener listener)
         {
-            m_CurrencyListeners.Remove(i);
+            m_CurrencyListeners.Remove(listener);
         }
 
         /// <summary>

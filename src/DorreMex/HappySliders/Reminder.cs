@@ -113,11 +113,11 @@ namespace DorreMex.HappySliders
 			
 			for (int i = 0; i < m_OrderedReminders.Count; ++i)
 			{
-				ReminderDescription tempDescription = m_OrderedReminders[i];
+				ReminderDescription description = m_OrderedReminders[i];
 				
-				if (CanTrigger(tempDescription))
+				if (CanTrigger(description))
 				{
-					SetLayout(tempDescription, true);
+					SetLayout(description, true);
 					return;
 				}
 			}
@@ -128,11 +128,11 @@ namespace DorreMex.HappySliders
 			
 			for (int i = 0; i < m_UnorderedReminders.Count; ++i)
 			{
-				ReminderDescription tempDescription = m_UnorderedReminders[i];
+				ReminderDescription description = m_UnorderedReminders[i];
 				
-				if (CanTrigger(tempDescription))
+				if (CanTrigger(description))
 				{
-					triggerableList.Add(tempDescription);
+					triggerableList.Add(description);
 				}
 			}
 			
@@ -222,7 +222,7 @@ namespace DorreMex.HappySliders
 		/// <summary>
 		/// Returns the first description of that type, or null if the list has none.
 		/// </summary>
-		private ReminderDescription GetLayout(ReminderType type)
+		private ReminderDescription GetDescription(ReminderType type)
 		{
 			for (int i = 0; i < m_ReminderList.Count; ++i)
 			{
@@ -253,7 +253,7 @@ namespace DorreMex.HappySliders
 				{
 					if (GiftManager.Instance.NextGiftReady())
 					{
-						SetLayout(GetLayout(ReminderType.GiftAvailable), false);
+						SetLayout(GetDescription(ReminderType.GiftAvailable), false);
 					}
 					else
 					{

@@ -96,7 +96,7 @@ namespace DorreMex.HappySliders
 				{
 					CharacterData data = m_CharacterList[i];
 					
-					m_Tiles.Add(data.Name, CreateCharacter(data));
+					m_Tiles.Add(data.Name, CreateShopTile(data));
 				}
 								
 				UpdateCharacterUnlockedCount();
@@ -155,20 +155,20 @@ namespace DorreMex.HappySliders
 		/// Maps a store product ID to its character; returns false and logs if no character has
 		/// that ID.
 		/// </summary>
-		public bool UnlockCharacterFromStoreID(string characterID)
+		public bool UnlockCharacterFromStoreID(string productID)
 		{			
 			for (int i = 0; i < m_CharacterList.Count; ++i)
 			{
-				CharacterData tempData = m_CharacterList[i];
+				CharacterData data = m_CharacterList[i];
 				
-				if (tempData.ProductID == characterID)
+				if (data.ProductID == productID)
 				{
-					UnlockCharacter(tempData.Name, true);
+					UnlockCharacter(data.Name, true);
 					return true;
 				}
 			}
 			
-			Debug.LogError("Could not find character with ID " + characterID);
+			Debug.LogError("Could not find character with ID " + productID);
 			return false;
 		}
 
@@ -180,7 +180,7 @@ namespace DorreMex.HappySliders
 		#endregion
 
 		#region Private methods
-		private ShopTileBehaviour CreateCharacter(CharacterData data)
+		private ShopTileBehaviour CreateShopTile(CharacterData data)
 		{
 			GameObject gameObj = Instantiate(m_ShopUITilePrefab);
 			ShopTileBehaviour tileBehaviour = gameObj.GetComponent<ShopTileBehaviour>();
